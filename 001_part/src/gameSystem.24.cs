@@ -16,7 +16,7 @@ public partial class gameSystem
             // Reading Renderer.materials hands back per-renderer material instances, so the names
             // carry Unity's " (Instance)" suffix. The shadow check below compares against that
             // suffixed name.
-            UnityEngine.Renderer[] componentsInChildren = this.GSYS.cobj_data_obj[num].GetComponentsInChildren<UnityEngine.Renderer>();
+            UnityEngine.Renderer[] componentsInChildren = GSYS.cobj_data_obj[num].GetComponentsInChildren<UnityEngine.Renderer>();
             int i = 0;
             int num2 = componentsInChildren.Length;
             while (i < num2)
@@ -350,8 +350,8 @@ public partial class gameSystem
             app.btl_chr_pos[i] = 0;
             app.btl_chr_move_x[i] = 0;
             app.btl_chr_move_y[i] = 0;
-            app.btl_chr_keep_move_x[i] = 0f;
-            app.btl_chr_keep_move_y[i] = 0f;
+            app.btl_chr_keep_move_x[i] = (short)0f;
+            app.btl_chr_keep_move_y[i] = (short)0f;
             app.btl_chr_move_req_pos[i][0] = 0;
             app.btl_chr_move_req_pos[i][1] = 0;
             app.btl_chr_move_req_mode[i][0] = -1;
@@ -574,7 +574,7 @@ public partial class gameSystem
         app.btl_get_exp = 0;
         app.btl_get_gold = 0;
         app.btl_get_skill_point = 0;
-        app.btl_get_skill_point_bonus = (app.btl_get_exp_bonus = (app.btl_get_gold_bonus = 0));
+        app.btl_get_skill_point_bonus = (short)(app.btl_get_exp_bonus = (app.btl_get_gold_bonus = 0));
         app.keep_get_sp = 0;
         app.skl_combo_num = 0;
         app.skl_combo_draw_num = (app.skl_combo_draw_num_sub = 0);
@@ -680,7 +680,7 @@ public partial class gameSystem
         app.boss_cam_flg = false;
         app.bcombo_num_idx = 0;
         app.btl_shouhi_agp_num = 0;
-        this.GSYS.emy_tex_png_flg = false;
+        GSYS.emy_tex_png_flg = false;
         app.emy_escape_off = false;
         app.btl_total_dam = 0L;
         app.btl_toppa_klv = 0;

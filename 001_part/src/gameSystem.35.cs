@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.Assertions;
-using common;
-using mainframe;
 
 public partial class gameSystem
 {
@@ -34,7 +32,7 @@ public partial class gameSystem
 			ptnIdx *= 6;
 			// Centres the sprite on drawX + 38 and lifts it by 20% of its size. For a 50-pixel
 			// width: 38 - 25 - 5 = drawX + 8; for a 100-pixel height: y + 116 - 50 - 20 = y + 46.
-			base.SprReqSub(this.shared_data.all_img[imgNo], drawX + 38 - (int)this.ChrPattern[ptnIdx + 2] / 2 - (int)this.ChrPattern[ptnIdx + 2] * 20 / 100 / 2, y + 116 - (int)this.ChrPattern[ptnIdx + 3] / 2 - (int)this.ChrPattern[ptnIdx + 3] * 20 / 100, (int)this.ChrPattern[ptnIdx], (int)this.ChrPattern[ptnIdx + 1], (int)this.ChrPattern[ptnIdx + 2], (int)this.ChrPattern[ptnIdx + 3], 0, 0, 120, 120, 0, -1, 0, 100, 100);
+			this.SprReqSub(this.shared_data.all_img[imgNo], drawX + 38 - (int)this.ChrPattern[ptnIdx + 2] / 2 - (int)this.ChrPattern[ptnIdx + 2] * 20 / 100 / 2, y + 116 - (int)this.ChrPattern[ptnIdx + 3] / 2 - (int)this.ChrPattern[ptnIdx + 3] * 20 / 100, (int)this.ChrPattern[ptnIdx], (int)this.ChrPattern[ptnIdx + 1], (int)this.ChrPattern[ptnIdx + 2], (int)this.ChrPattern[ptnIdx + 3], 0, 0, 120, 120, 0, -1, 0, 100, 100);
 			int jewelNum = this.chk_jewel_set(app, chr, i_idx, 0);
 			if (jewelNum > 0)
 			{
@@ -63,7 +61,7 @@ public partial class gameSystem
 			}
 			int ptnIdx = this.chr_pat_get_sub(app, app.image_ptn[imageIdx] + 10, 2, 0);
 			ptnIdx *= 6;
-			base.SprReqSub(this.shared_data.all_img[imgNo], drawX + 38 - (int)this.ChrPattern[ptnIdx + 2] / 2 - (int)this.ChrPattern[ptnIdx + 2] * 20 / 100 / 2, y + 116 - (int)this.ChrPattern[ptnIdx + 3] / 2 - (int)this.ChrPattern[ptnIdx + 3] * 20 / 100, (int)this.ChrPattern[ptnIdx], (int)this.ChrPattern[ptnIdx + 1], (int)this.ChrPattern[ptnIdx + 2], (int)this.ChrPattern[ptnIdx + 3], 0, 0, 120, 120, 0, -1, 0, 100, 100);
+			this.SprReqSub(this.shared_data.all_img[imgNo], drawX + 38 - (int)this.ChrPattern[ptnIdx + 2] / 2 - (int)this.ChrPattern[ptnIdx + 2] * 20 / 100 / 2, y + 116 - (int)this.ChrPattern[ptnIdx + 3] / 2 - (int)this.ChrPattern[ptnIdx + 3] * 20 / 100, (int)this.ChrPattern[ptnIdx], (int)this.ChrPattern[ptnIdx + 1], (int)this.ChrPattern[ptnIdx + 2], (int)this.ChrPattern[ptnIdx + 3], 0, 0, 120, 120, 0, -1, 0, 100, 100);
 		}
 		else if (((long)this.item_dat_tbl[i_idx][3] & (long)(1 << chr)) == 0L)
 		{
@@ -80,13 +78,13 @@ public partial class gameSystem
 			this.draw_ptn(app, 40, x + 78, y + 61);
 			int ptnIdx = this.chr_pat_get_sub(app, app.image_ptn[imageIdx] + 10, 1, 0);
 			ptnIdx *= 6;
-			base.SprReqSub(this.shared_data.all_img[imgNo], drawX + 38 - (int)this.ChrPattern[ptnIdx + 2] / 2 - (int)this.ChrPattern[ptnIdx + 2] * 20 / 100 / 2, y + 116 - (int)this.ChrPattern[ptnIdx + 3] / 2 - (int)this.ChrPattern[ptnIdx + 3] * 20 / 100, (int)this.ChrPattern[ptnIdx], (int)this.ChrPattern[ptnIdx + 1], (int)this.ChrPattern[ptnIdx + 2], (int)this.ChrPattern[ptnIdx + 3], 0, 0, 120, 120, 0, -1, 0, 100, 100);
+			this.SprReqSub(this.shared_data.all_img[imgNo], drawX + 38 - (int)this.ChrPattern[ptnIdx + 2] / 2 - (int)this.ChrPattern[ptnIdx + 2] * 20 / 100 / 2, y + 116 - (int)this.ChrPattern[ptnIdx + 3] / 2 - (int)this.ChrPattern[ptnIdx + 3] * 20 / 100, (int)this.ChrPattern[ptnIdx], (int)this.ChrPattern[ptnIdx + 1], (int)this.ChrPattern[ptnIdx + 2], (int)this.ChrPattern[ptnIdx + 3], 0, 0, 120, 120, 0, -1, 0, 100, 100);
 		}
 		else if (mode < 2)
 		{
 			int ptnIdx = this.chr_pat_get_sub(app, app.image_ptn[imageIdx] + 10, 3, 0);
 			ptnIdx *= 6;
-			base.SprReqSub(this.shared_data.all_img[imgNo], drawX + 38 - (int)this.ChrPattern[ptnIdx + 2] / 2 - (int)this.ChrPattern[ptnIdx + 2] * 20 / 100 / 2, y + 116 - (int)this.ChrPattern[ptnIdx + 3] / 2 - (int)this.ChrPattern[ptnIdx + 3] * 20 / 100, (int)this.ChrPattern[ptnIdx], (int)this.ChrPattern[ptnIdx + 1], (int)this.ChrPattern[ptnIdx + 2], (int)this.ChrPattern[ptnIdx + 3], 0, 0, 120, 120, 0, -1, 0, 100, 100);
+			this.SprReqSub(this.shared_data.all_img[imgNo], drawX + 38 - (int)this.ChrPattern[ptnIdx + 2] / 2 - (int)this.ChrPattern[ptnIdx + 2] * 20 / 100 / 2, y + 116 - (int)this.ChrPattern[ptnIdx + 3] / 2 - (int)this.ChrPattern[ptnIdx + 3] * 20 / 100, (int)this.ChrPattern[ptnIdx], (int)this.ChrPattern[ptnIdx + 1], (int)this.ChrPattern[ptnIdx + 2], (int)this.ChrPattern[ptnIdx + 3], 0, 0, 120, 120, 0, -1, 0, 100, 100);
 			int oldDef = 0;
 			int oldAtk = 0;
 			// The attack total has four parts; the weapon table is added only when the slot holds
@@ -279,7 +277,7 @@ public partial class gameSystem
 		{
 			int ptnIdx = this.chr_pat_get_sub(app, app.image_ptn[imageIdx] + 10, 3, 0);
 			ptnIdx *= 6;
-			base.SprReqSub(this.shared_data.all_img[imgNo], drawX + 38 - (int)this.ChrPattern[ptnIdx + 2] / 2 - (int)this.ChrPattern[ptnIdx + 2] * 20 / 100 / 2, y + 116 - (int)this.ChrPattern[ptnIdx + 3] / 2 - (int)this.ChrPattern[ptnIdx + 3] * 20 / 100, (int)this.ChrPattern[ptnIdx], (int)this.ChrPattern[ptnIdx + 1], (int)this.ChrPattern[ptnIdx + 2], (int)this.ChrPattern[ptnIdx + 3], 0, 0, 120, 120, 0, -1, 0, 100, 100);
+			this.SprReqSub(this.shared_data.all_img[imgNo], drawX + 38 - (int)this.ChrPattern[ptnIdx + 2] / 2 - (int)this.ChrPattern[ptnIdx + 2] * 20 / 100 / 2, y + 116 - (int)this.ChrPattern[ptnIdx + 3] / 2 - (int)this.ChrPattern[ptnIdx + 3] * 20 / 100, (int)this.ChrPattern[ptnIdx], (int)this.ChrPattern[ptnIdx + 1], (int)this.ChrPattern[ptnIdx + 2], (int)this.ChrPattern[ptnIdx + 3], 0, 0, 120, 120, 0, -1, 0, 100, 100);
 		}
 	}
 
@@ -361,7 +359,7 @@ public partial class gameSystem
 			ys = (5 - (int)app.menu_act_time + 1) * 70;
 			work = 75 * ((int)app.menu_act_time * 20) / 100;
 		}
-		base.fillRectGradationRGB(-this.screen_ofx, 0, this.screen_width, 640, 127, 0, work, work, 0);
+		this.fillRectGradationRGB(-this.screen_ofx, 0, this.screen_width, 640, 127, 0, work, work, 0);
 		if ((flg & 532496) == 0)
 		{
 			work = 0;
@@ -384,7 +382,7 @@ public partial class gameSystem
 				{
 					if (app.sys_save[31] != 0)
 					{
-						op_col = base.icade_col_par_get();
+						op_col = this.icade_col_par_get();
 					}
 					if (app.show_chr_sel == 1)
 					{
@@ -397,7 +395,7 @@ public partial class gameSystem
 					op_col = 50;
 					if (work == (int)app.selMnu && app.sys_save[31] != 0)
 					{
-						op_col = op_col * base.icade_col_par_get() / 100;
+						op_col = op_col * this.icade_col_par_get() / 100;
 					}
 				}
 				// Key IDs are 12 to 21 normally and 18 to 27 while choosing a character.
@@ -419,10 +417,10 @@ public partial class gameSystem
 		{
 			if ((flg & 16) == 0 || (int)app.selMnu == 3 || (int)app.selMnu == 9)
 			{
-				base.name_window_draw(app, 209, 0 + object_x, 542, 51);
+				this.name_window_draw(app, 209, 0 + object_x, 542, 51);
 				if ((flg & 16) == 0 || (int)app.selMnu == 9 || (int)app.selMnu == 8 || (int)app.selMnu == 3)
 				{
-					long now_game_time = base.now_get_game_time(app);
+					long now_game_time = this.now_get_game_time(app);
 					// Milliseconds become h:m:s; 3,725,000 ms gives 1 h 2 min 5 s.
 					now_game_time /= 1000L;
 					int hour = (int)(now_game_time / 3600L);
@@ -438,7 +436,7 @@ public partial class gameSystem
 					{
 						int xys = -this.screen_ofx + (int)this.scr_size_win_ofs_tbl[(int)this.screen_type, 0] + work * (int)this.scr_size_win_ofs_tbl[(int)this.screen_type, 1];
 						int xy = 456;
-						base.sys_key_req(12 + work, xys, xy, (int)this.scr_size_win_ofs_tbl[(int)this.screen_type, 2], 184, 1, 2);
+						this.sys_key_req(12 + work, xys, xy, (int)this.scr_size_win_ofs_tbl[(int)this.screen_type, 2], 184, 1, 2);
 					}
 				}
 			}
@@ -458,7 +456,7 @@ public partial class gameSystem
 					{
 						int xys = 20 + i * 154;
 						int xy = 502;
-						base.sys_key_req(12 + i, xys, xy, 150, 136, 1, 2);
+						this.sys_key_req(12 + i, xys, xy, 150, 136, 1, 2);
 					}
 				}
 				this.party_stat_draw(app, work, char_stat_new, 1, (int)app.selMnu, 0);
@@ -688,7 +686,7 @@ public partial class gameSystem
 
 	private void fast_tag_set_sub(gameSystem.GameLib app, int mode, int sel_mode, int target)
 	{
-		base.btl_target_reset(app);
+		this.btl_target_reset(app);
 		// Only sel_mode 0 picks a new default; any other mode keeps the current selUse and redraws
 		// around it.
 		if (sel_mode == 0)
@@ -769,7 +767,7 @@ public partial class gameSystem
 		{
 		case 6:
 			// Colours are reset first so that only the current dimming below stays.
-			base.btl_target_reset(app);
+			this.btl_target_reset(app);
 			this.btl_chr_icade_reset(app);
 			if (app.btl_com_dat == 3)
 			{
@@ -785,7 +783,7 @@ public partial class gameSystem
 			}
 			break;
 		case 7:
-			base.btl_target_reset(app);
+			this.btl_target_reset(app);
 			this.btl_chr_icade_reset(app);
 			if (app.btl_com_dat == 3)
 			{
@@ -795,7 +793,7 @@ public partial class gameSystem
 					{
 						// Enemies that cannot be chosen are drawn at 20% colour, except during a
 						// combo.
-						base.g3d_col_set_chr(app, i, app.btl_chr_col[i, 0] * 0.2f, app.btl_chr_col[i, 1] * 0.2f, app.btl_chr_col[i, 2] * 0.2f, app.btl_chr_alpha_now[i], 0);
+						this.g3d_col_set_chr(app, i, app.btl_chr_col[i, 0] * 0.2f, app.btl_chr_col[i, 1] * 0.2f, app.btl_chr_col[i, 2] * 0.2f, app.btl_chr_alpha_now[i], 0);
 					}
 				}
 				this.skl_target_set(app, (int)app.btl_ply_max + (int)app.selUse, (int)this.item_effect_no_tbl[(int)app.have_item_list[app.itemIdx]][1], (int)app.area_check);
@@ -808,7 +806,7 @@ public partial class gameSystem
 					{
 						if (!app.bcombo_ply_flg)
 						{
-							base.g3d_col_set_chr(app, i, app.btl_chr_col[i, 0] * 0.2f, app.btl_chr_col[i, 1] * 0.2f, app.btl_chr_col[i, 2] * 0.2f, app.btl_chr_alpha_now[i], 0);
+							this.g3d_col_set_chr(app, i, app.btl_chr_col[i, 0] * 0.2f, app.btl_chr_col[i, 1] * 0.2f, app.btl_chr_col[i, 2] * 0.2f, app.btl_chr_alpha_now[i], 0);
 						}
 					}
 				}
@@ -864,7 +862,7 @@ public partial class gameSystem
 			// With btl_short_cut_num at 16 or more, only party members get their colour back.
 			if ((int)app.btl_short_cut_num < 16 || i < app.btl_ply_max)
 			{
-				base.g3d_col_set_chr(app, i, app.btl_chr_col[i, 0], app.btl_chr_col[i, 1], app.btl_chr_col[i, 2], app.btl_chr_alpha_now[i], 0);
+				this.g3d_col_set_chr(app, i, app.btl_chr_col[i, 0], app.btl_chr_col[i, 1], app.btl_chr_col[i, 2], app.btl_chr_alpha_now[i], 0);
 			}
 		}
 	}

@@ -74,11 +74,11 @@ public partial class gameSystem
             fRGB = icade_col_par_get() / 100.0f;
 
             if (!app.bcombo_ply_flg)
-                g3d_col_set_chr(app, idx, app.btl_chr_col[idx, 0] * fRGB, app.btl_chr_col[idx, 1] * fRGB, app.btl_chr_col[idx, 2] * fRGB, app.btl_chr_alpha_now[idx]);
+                g3d_col_set_chr(app, idx, app.btl_chr_col[idx, 0] * fRGB, app.btl_chr_col[idx, 1] * fRGB, app.btl_chr_col[idx, 2] * fRGB, app.btl_chr_alpha_now[idx], 0);
         }
 
         // Restores the offset zeroed at the start.
-        set_draw_ofs(screen_ofx);
+        set_draw_ofs(screen_ofx, 0);
     }
 
     void stat_emy_hp_draw(GameLib app, int num, int num_max, int zoku, int x, int y, int idx )
@@ -91,11 +91,11 @@ public partial class gameSystem
         {
             // zoku 1 uses pattern 44 and zoku 2 uses 45. zoku 0 uses 46.
             draw_ptn_sub(app, 44 + (zoku - 1), x, y - 4, 50, 50, 0);
-            stat_gage_draw2(app, num, num_max, x + ofs, y);
+            stat_gage_draw2(app, num, num_max, x + ofs, y, 0);
         }
         else {
             draw_ptn_sub(app, 46, x, y - 4, 50, 50, 0);
-            stat_gage_draw2(app, num, num_max, x + ofs, y);
+            stat_gage_draw2(app, num, num_max, x + ofs, y, 0);
         }
 
         // sysTim & 8 blinks the badge: shown for 8 frames, hidden for 8.

@@ -745,7 +745,7 @@ public partial class gameSystem{
 
         app.set_par_flg = 0;
 
-        app.makFlgCnt = app.makWorpCnt = app.makObjCnt = app.makMstCnt = app.makMedalCnt = 0;
+        app.makFlgCnt = (short)(app.makWorpCnt = app.makObjCnt = app.makMstCnt = app.makMedalCnt = 0);
 
         if(makFlg == 2)
         {

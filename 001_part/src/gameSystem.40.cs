@@ -378,7 +378,7 @@ public partial class gameSystem
 											{
 												text = string.Empty + (app.btl_toppa_klv + 1);
 											}
-											else if (this.japan)
+											else if (gameSystem.japan)
 											{
 												// The group index is hensu[KEY_DIR_6] * 12 +
 												// hensu[KEY_DIR_7] * 4 + hensu[KEY_DIR_16]; the
@@ -942,17 +942,17 @@ public partial class gameSystem
 					// stored; arg1 -1 skips the store. A send with no value held sends 1.
 					if (arg1 == 1067)
 					{
-						this.code_analytics_value = arg2;
+						gameSystem.code_analytics_value = arg2;
 						arg1 = -1;
 					}
 					else if (arg1 == 1068)
 					{
-						if (this.code_analytics_value == 0)
+						if (gameSystem.code_analytics_value == 0)
 						{
-							this.code_analytics_value = 1;
+							gameSystem.code_analytics_value = 1;
 						}
-						this.analytics_send_idx(app, arg2, this.code_analytics_value);
-						this.code_analytics_value = 0;
+						this.analytics_send_idx(app, arg2, gameSystem.code_analytics_value);
+						gameSystem.code_analytics_value = 0;
 						arg1 = -1;
 					}
 					else if (arg1 == KEY_DIR_0)
@@ -1273,13 +1273,13 @@ public partial class gameSystem
 							app.item_col_idx2 = this.item_icon_ptn_get(app, itemId);
 							app.item_col_idx = 10 + itemKind;
 							this.item_chk(app, itemId, 2);
-							if (this.japan)
+							if (gameSystem.japan)
 							{
-								app.code_put_work_str[0] = this.item_nam_tbl[itemId];
+								app.code_put_work_str[0] = item_nam_tbl[itemId];
 							}
 							else
 							{
-								app.code_put_work_str[0] = this.e_item_nam_tbl[itemId];
+								app.code_put_work_str[0] = gameSystem.e_item_nam_tbl[itemId];
 							}
 							app.code_put_work[0] = itemCount;
 						}

@@ -93,7 +93,7 @@ public partial class gameSystem
                         // "Buy points" (group 1) cannot be entered while the balance is 11400 or
                         // more. kakin_menu_draw greys that row and shows a holding-limit message
                         // instead of its description.
-                        if (app.selGrp != 1 || gameSystem.sint_get(app, app.kakin_hensu, 0) < 11400)
+                        if (app.selGrp != 1 || this.sint_get(app, app.kakin_hensu, 0) < 11400)
                         {
                             snd_req_sub(app, gameSystem.KEY_DIR_10, 1);
                             app.sftKeyChg = 3;
@@ -137,7 +137,7 @@ public partial class gameSystem
                         snd_req_sub(app, 22, 1);
                         app.selItm = 1;
                         app.selAsk = 0;
-                        app.keep_kakin_point = gameSystem.sint_get(app, app.kakin_hensu, 0);
+                        app.keep_kakin_point = this.sint_get(app, app.kakin_hensu, 0);
                         for (a = 0; a < 2000; a++)
                         {
                             app.mem_flg_btl[a] = app.scr_flg[a];
@@ -175,7 +175,7 @@ public partial class gameSystem
                             app.selItm = 2;
                             app.sftKeyChg = 3;
                         }
-                        else if (app.keep_kakin_point != gameSystem.sint_get(app, app.kakin_hensu, 0))
+                        else if (app.keep_kakin_point != this.sint_get(app, app.kakin_hensu, 0))
                         {
                             app.selItm = 5;
                             app.selAsk = 1;
@@ -237,7 +237,7 @@ public partial class gameSystem
                         else
                         {
                             app.selItm = 6;
-                            gameSystem.sint_set(app, app.kakin_hensu, 0, app.keep_kakin_point);
+                            this.sint_set(app, app.kakin_hensu, 0, app.keep_kakin_point);
                             for (a = 0; a < 2000; a++)
                             {
                                 app.scr_flg[a] = app.mem_flg_btl[a];
@@ -556,7 +556,7 @@ public partial class gameSystem
                     this._drawString("Shop", 243, 12);
                 }
                 draw_ptn(app, 412, 562, 14);
-                draw_kazu(app, gameSystem.sint_get(app, app.kakin_hensu, 0), 1, 710, 15);
+                draw_kazu(app, this.sint_get(app, app.kakin_hensu, 0), 1, 710, 15);
             }
         }
         else
@@ -659,7 +659,7 @@ public partial class gameSystem
                     draw_win_cur_area(app, 138, h, 684, 80, f, (long)(12 + a));
                     // The grey is set after the highlight colour, so the over-limit "Buy points"
                     // row stays grey even when selected.
-                    if (a == 1 && gameSystem.sint_get(app, app.kakin_hensu, 0) >= 11400)
+                    if (a == 1 && this.sint_get(app, app.kakin_hensu, 0) >= 11400)
                     {
                         __setColor(app, 9737364);
                     }
@@ -676,7 +676,7 @@ public partial class gameSystem
                 __setColor(app, 16777215);
                 // At or above 11400 points, the limit message replaces the "Buy points"
                 // description.
-                if (app.selGrp == 1 && gameSystem.sint_get(app, app.kakin_hensu, 0) >= 11400)
+                if (app.selGrp == 1 && this.sint_get(app, app.kakin_hensu, 0) >= 11400)
                 {
                     if (japan)
                     {
@@ -1126,7 +1126,7 @@ public partial class gameSystem
 
     private void kakin_point_add(GameLib app, int addPoint)
     {
-        int a = gameSystem.sint_get(app, app.kakin_hensu, 0);
+        int a = this.sint_get(app, app.kakin_hensu, 0);
         a += addPoint;
         // The balance is capped at 99999. For example, 99000 + 2000 gives 99999, and the excess is
         // dropped.
@@ -1134,7 +1134,7 @@ public partial class gameSystem
         {
             a = 99999;
         }
-        gameSystem.sint_set(app, app.kakin_hensu, 0, a);
+        this.sint_set(app, app.kakin_hensu, 0, a);
         // The new balance is written to storage at once, separately from the game save.
         data_idx_save_short(app, app.kakin_hensu, 6, 0, 20);
     }

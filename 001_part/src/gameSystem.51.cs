@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.IO;
 using System.Security.Cryptography;
-using shareDataSt;
-using shareClass;
 using Glb;
 
 public partial class gameSystem
@@ -1117,6 +1115,6 @@ public partial class gameSystem
 
 	private void draw_ptn_zoom(GameLib app, int ptn, int x, int y, int zoom)
 	{
-		draw_ptn_sub(app, ptn, x, y, app.all_idx[ptn], zoom);
+		draw_ptn_sub(app, ptn, x, y, zoom, zoom, 0);
 	}
 }

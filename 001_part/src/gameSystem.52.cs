@@ -454,7 +454,7 @@ public partial class gameSystem
 		app.scr_x = (app.scr_y = -9999);
 		app.add_scr_x = (app.add_scr_y = 0);
 		app.ply_sub_jmp_flg_wait = 0;
-		app.ply_chg_flg = (app.ply_sub_srp_flg = (app.ply_srp_flg = (app.ply_ent_flg = (app.ply_sub_jmp_vec = (app.ply_sub_mov_flg = (app.ply_sub_jmp_flg = (app.ply_sub_num = (app.ply_buf_chk = 0))))))));
+		app.ply_chg_flg = (app.ply_sub_srp_flg = (app.ply_srp_flg = (app.ply_ent_flg = (app.ply_sub_jmp_vec = (app.ply_sub_mov_flg = (app.ply_sub_jmp_flg = (sbyte)(app.ply_sub_num = (app.ply_buf_chk = 0))))))));
 		app.ply_act_flg = (app.ply_act_num = (app.old_ply_act_num = -1));
 		app.ply_efe_dis = 0;
 		app.chr_eve_num = (app.chr_eve_num_sub = -1);
@@ -508,9 +508,9 @@ public partial class gameSystem
 		// entry.
 		if (app.scr_hensu[1080] > 0)
 		{
-			app.yuka_dam_posx = (int)app.scr_hensu[1081];
-			app.yuka_dam_posy = (int)app.scr_hensu[1082];
-			app.yuka_dam_ptn = (int)app.scr_hensu[1080];
+			app.yuka_dam_posx = (short)app.scr_hensu[1081];
+			app.yuka_dam_posy = (short)app.scr_hensu[1082];
+			app.yuka_dam_ptn = (short)app.scr_hensu[1080];
 			app.scr_hensu[1080] = 0;
 		}
 		if (app.gchr_talk_id != -1)
@@ -571,7 +571,7 @@ public partial class gameSystem
 		{
 			app.ply_fmov_x[num] = (int)app.gchr_x[num] * 65536;
 			app.ply_fmov_y[num] = (int)app.gchr_y[num] * 65536;
-			this.gchr_hig_get(app, num, (int)app.gchr_x[num], (int)app.gchr_y[num]);
+			this.gchr_hig_get(app, num, (short)app.gchr_x[num], (short)app.gchr_y[num]);
 		}
 	}
 

@@ -435,7 +435,7 @@ public partial class gameSystem
                     // The stop counter saturates at 80.
                     if (app.gchr_stp_cnt[num] < 80)
                     {
-                        app.gchr_stp_cnt[num] = (short)(app.gchr_stp_cnt[num] + 1);
+                        app.gchr_stp_cnt[num] = (sbyte)(app.gchr_stp_cnt[num] + 1);
                     }
 
                     if (num == app.plyIdx)
@@ -492,7 +492,7 @@ public partial class gameSystem
                 {
                     if (app.gchr_stp_cnt[num] < 80)
                     {
-                        app.gchr_stp_cnt[num] = (short)(app.gchr_stp_cnt[num] + 1);
+                        app.gchr_stp_cnt[num] = (sbyte)(app.gchr_stp_cnt[num] + 1);
                     }
 
                     if (num == app.plyIdx)

@@ -371,7 +371,7 @@ public partial class gameSystem {
 							this.worp_pos_para_set(app, app.plyIdx);
 							app.worpPosX = (int)app.scr_hensu[1426 + (int)app.plyIdx];
 							app.worpPosY = (int)app.scr_hensu[1428 + (int)app.plyIdx];
-							app.worpMuki = (int)app.gchr_muki[(int)app.plyIdx];
+							app.worpMuki = (sbyte)app.gchr_muki[(int)app.plyIdx];
 							app.worpMap = (int)app.scr_hensu[1424 + (int)app.plyIdx];
 							app.scr_hensu[6] = 6;
 							app.local_map_jmp = -1;
@@ -438,7 +438,7 @@ public partial class gameSystem {
 				int num25 = (num24 <= 1) ? ((int)app.ply_sub_num) : ((int)app.plyIdx);
 				app.gchr_move_muki[num] = app.gchr_muki[num25];
 				app.lif_thw_flg = 1;
-				int num26 = this.talk_chk(app, num, (int)app.gchr_x[num], (int)app.gchr_y[num], (int)app.gchr_muki[num25], 3);
+				int num26 = this.talk_chk(app, num, (short)app.gchr_x[num], (short)app.gchr_y[num], (sbyte)app.gchr_muki[num25], 3);
 				app.lif_thw_flg = 0;
 				// A talk_chk result in 0..atrWlk[3] starts a pull-in, except for character type 1
 				// and move type 18.
@@ -526,7 +526,7 @@ public partial class gameSystem {
 				this.chr_height_set(app, (int)app.ply_sub_num);
 				app.ply_fmov_x[0] = (int)app.gchr_x[0] * 65536;
 				app.ply_fmov_y[0] = (int)app.gchr_y[0] * 65536;
-				app.ply_fmov_muki[0] = (int)app.gchr_muki[0];
+				app.ply_fmov_muki[0] = (sbyte)app.gchr_muki[0];
 			}
 			else {
 				app.gchr_muki[(int)app.plyIdx] = 3;

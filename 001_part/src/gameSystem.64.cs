@@ -212,8 +212,8 @@ public partial class gameSystem
 		// An entry in the special table marks maps whose floor changes at run time.
 		for (int i = 0; this.map_floor_num_sp_tbl[i][0] != -1; i++) {
 			if ((int)this.map_floor_num_sp_tbl[i][0] == mapNum) {
-				app.map_floor_num_typ = (int)this.map_floor_num_sp_tbl[i][1];
-				app.map_floor_num_idx = (int)this.map_floor_num_sp_tbl[i][2];
+				app.map_floor_num_typ = (short)this.map_floor_num_sp_tbl[i][1];
+				app.map_floor_num_idx = (short)this.map_floor_num_sp_tbl[i][2];
 				break;
 			}
 		}
@@ -243,8 +243,8 @@ public partial class gameSystem
 			break;
 		}
 		if (idx >= 0 && idx < count) {
-			app.map_floor_num_flo = (int)this.map_floor_num_sp_data[map_floor_num_idx][idx][0];
-			app.map_floor_num_nam = (int)this.map_floor_num_sp_data[map_floor_num_idx][idx][1];
+			app.map_floor_num_flo = (short)this.map_floor_num_sp_data[map_floor_num_idx][idx][0];
+			app.map_floor_num_nam = (short)this.map_floor_num_sp_data[map_floor_num_idx][idx][1];
 		}
 	}
 

@@ -7,7 +7,7 @@ public partial class gameSystem
 		__setColor (app, 16777215);
 		_drawString (app.menu_title, 243, 12);
 		if (app.sav_tmp_dat[app.menu_csr][0] != 0) {
-			int[] slotData = app.sav_tmp_dat[app.menu_csr];
+			short[] slotData = app.sav_tmp_dat[app.menu_csr];
 			// Play time is packed from two 16-bit halves: element 7 is the high part and element 6
 			// the low part. For example, 1 and 5 give 65541.
 			time_gold_draw (app, (slotData[7] & 65535) << 16 | slotData[6] & 65535, slotData[113], slotData[2], slotData[3], slotData[4], 0);
@@ -276,7 +276,7 @@ public partial class gameSystem
 		__setColor (app, 16777215);
 		_drawString (app.menu_title, 243, 12);
 		if (app.sav_tmp_dat[app.menu_csr][0] != 0) {
-			int[] slotData = app.sav_tmp_dat[app.menu_csr];
+			short[] slotData = app.sav_tmp_dat[app.menu_csr];
 			time_gold_draw (app, (slotData[7] & 65535) << 16 | slotData[6] & 65535, slotData[113], slotData[2], slotData[3], slotData[4], 0);
 		}
 		for (int slot = 0; slot < 3; slot++) {

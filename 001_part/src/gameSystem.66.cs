@@ -752,8 +752,8 @@ public partial class gameSystem {
                     if (this.now_world_chk(app) == 0) {
                         if (app.scr_flg[58] != 0 || app.scr_flg[37] == 2 || app.scr_flg[37] == 3 ||
                             app.scr_flg[37] == 4) {
-                            app.air_ship_addy = 0f;
-                            app.air_ship_ofy = 0f;
+                            app.air_ship_addy = (sbyte)0f;
+                            app.air_ship_ofy = (short)0f;
                             app.scr_flg[40] = 3;
                             app.scr_flg[58] = 1;
                             app.scr_hensu[93] = app.gchr_x[2] =

@@ -600,7 +600,7 @@ public partial class gameSystem
    gameLibWork.vib_cnt--;
   }
  }
- private void set_screen_size()
+ public void set_screen_size()
  {
   screen_width = 960;
   screen_height = 640;

@@ -529,7 +529,7 @@ public partial class gameSystem
         }
         // The pad sprite uses sys_save[KEY_DIR_30] as its transparency percent, so changes show
         // right away.
-        SprReqSub(shared_data.sys_tex_font[2], (float)sx, (float)sy, -1, -1, -1, -1, (float)0, (float)0, (float)w, (float)w, 0, -1, 0, app.sys_save[KEY_DIR_30], 100);
+        SprReqSub(shared_data.sys_tex_font[2], (int)sx, (int)sy, -1, -1, -1, -1, (int)0, (int)0, (int)w, (int)w, 0, -1, 0, app.sys_save[KEY_DIR_30], 100);
         sys_key_req(KEY_DIR_ANA_ALL2, 0 - disp_size_ofs, 128, 470, SYS_KEY_BUTTON_OFF, 1, 2);
 
         //透明度設定

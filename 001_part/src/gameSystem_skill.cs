@@ -707,7 +707,7 @@ public partial class gameSystem
                         this.btl_msg_log_set(app, gameSystem.e_item_nam_tbl[(int)app.takara_item_idx[idx - (int)app.btl_ply_max]], " found!", 40);
                     }
                     // No item is added if the player already holds 99 or more of it.
-                    if (app.takara_item_idx[idx - (int)app.btl_ply_max] != -1 && this.get_have_item_num(app, (int)app.takara_item_idx[idx - (int)app.btl_ply_max], 0) < 99)
+                    if (app.takara_item_idx[idx - (int)app.btl_ply_max] != -1 && this.get_have_item_num(app, app.takara_item_idx[idx - (int)app.btl_ply_max], 0) < 99)
                     {
                         this.item_chk(app, (int)app.takara_item_idx[idx - (int)app.btl_ply_max], 1);
                     }

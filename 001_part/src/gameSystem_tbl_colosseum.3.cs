@@ -1,0 +1,35 @@
+using System;
+
+public partial class gameSystem
+{
+	// Arena cups (four, the fifth slot is the exit).
+	private static string[] tougijyou_cup_tbl = tbl3_names("cup", 4);
+
+	// Enemy group names by cup * 12 + rank * 4 + round.
+	private string[] tougijyou_emy_grp_name = tbl3_names("team", 48);
+
+	// Per cup * 3 + rank: level guide and entry fee.
+	private int[,] tougijyou_info_tbl = new int[,] {
+		{ 10, 100 }, { 20, 200 }, { 30, 300 },
+		{ 30, 300 }, { 40, 400 }, { 50, 500 },
+		{ 50, 500 }, { 60, 600 }, { 70, 700 },
+		{ 70, 700 }, { 80, 800 }, { 90, 900 },
+	};
+
+	// Entry conditions, by cup * 3 + rank.
+	private static string[] tougijyou_jyouken_list = tbl3_names("rule", 12);
+
+	// Rank names.
+	private static string[] tougijyou_level_tbl = tbl3_names("rank", 3);
+
+	// Prize icon pattern by cup * 3 + rank, -1 for none.
+	private int[] tougijyou_syouhin_icon_tbl = new int[] { -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 };
+
+	// Prize text and the text shown instead while item 429 is held (empty for none).
+	private static string[,] tougijyou_syouhin_list = new string[,] {
+		{ "prize 0", "" }, { "prize 1", "" }, { "prize 2", "" },
+		{ "prize 3", "" }, { "prize 4", "" }, { "prize 5", "" },
+		{ "prize 6", "" }, { "prize 7", "" }, { "prize 8", "" },
+		{ "prize 9", "" }, { "prize 10", "" }, { "prize 11", "" },
+	};
+}

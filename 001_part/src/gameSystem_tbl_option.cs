@@ -1,0 +1,10 @@
+public partial class gameSystem
+{
+	// Option names and the value names of each option ([option][value]).
+	private readonly string[] e_opt_idx_str = name_tbl_make("option", 16);
+	private readonly string[][] e_opt_dat_str = name_tbl2_make("value", 16, 16);
+
+	// iCade setup: the three items and the names of buttons 4..11.
+	private readonly string[] e_icade_opt_str = name_tbl_make("icade", 3);
+	private readonly string[] e_icade_opt_btn_str = name_tbl_make("button", 8);
+}

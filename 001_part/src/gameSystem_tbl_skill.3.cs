@@ -1,0 +1,54 @@
+using System;
+
+public partial class gameSystem
+{
+	// Skill data by skill number (304 skills; monster skill numbers from 0x130 up are cut to 0).
+	// Columns: 0 SP cost, 1 flags / heal floor, 2 kind, 3 target range, 4 position shift + 10,
+	// 5 wait + 10, 6 level needed, 7 power percent, 8 and 9 effect kinds, 10 hit effect,
+	// 11 effect value (-1 none), 12 sub kind, 13 raise.
+	private short[][] skill_data_tbl = skill_data_rows3(304);
+
+	private static short[][] skill_data_rows3(int count)
+	{
+		short[][] ret = new short[count][];
+		for (int i = 0; i < count; i++) {
+			// Cost and level climb through each block of 13, so a group learns one skill at a time.
+			ret[i] = new short[] { (short)(2 + i % 13), 0, 0, 0, 10, 10, (short)(1 + i % 13 * 3), 100, 0, 0, 0, -1, 0, 0 };
+		}
+		return ret;
+	}
+
+	// Skill names, by skill number.
+	public static string[] skill_name_tbl = tbl3_names("skill", 304);
+
+	// Two description lines per skill: skill number * 2 and * 2 + 1.
+	private static string[] skill_setumei_tbl = tbl3_names("skill text", 608);
+
+	// Target range names, by column 3 of skill_data_tbl.
+	private string[] tag_hani_moji = tbl3_names("target", 19);
+
+	// Attribute levels needed (three attributes) for the special skills numbered from 61.
+	private short[][] special_skill_lv = special_skill_rows3(23);
+
+	private static short[][] special_skill_rows3(int count)
+	{
+		short[][] ret = new short[count][];
+		for (int i = 0; i < count; i++) {
+			short lv = (short)(5 + i * 4);
+			ret[i] = new short[] { lv, lv, lv };
+		}
+		return ret;
+	}
+
+	// Points to the next attribute level, by attribute level 0..98.
+	private short[] ply_next_skill_lv = next_skill_lv_rows3(99);
+
+	private static short[] next_skill_lv_rows3(int count)
+	{
+		short[] ret = new short[count];
+		for (int i = 0; i < count; i++) {
+			ret[i] = (short)(10 + i * 10);
+		}
+		return ret;
+	}
+}
