@@ -30,8 +30,12 @@ public class GameMain : MonoBehaviour {
 			mode = GameMode.GameModeStart;
 			break;
 		default:
+			// The frame's drawing requests start on layer 1 and are flushed into the layer meshes.
+			game_sys.req_init();
+			game_sys.g2d_req_init(game_sys.layer_zoom[game_sys.cam_layer]);
 			game_sys.not_flip_cnt_ctrl();
 			game_sys.game_exec();
+			game_sys.req_flush(0);
 			// 1 loads the map's resources, 2 (a warp within the same map) only finishes the load.
 			if (game_sys.coroutine_make_flg != 0) {
 				game_sys.coroutine_pha = game_sys.coroutine_make_flg;

@@ -6,18 +6,27 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
-	// Used when no script file is given: the logo, the title, a tap on the title's start.
+	// Used when no script file is given: the logo, the one-time notice and analytics question
+	// (each answered by a tap on its first button), the logo, the title, and a tap on its
+	// "New Game".
 	static readonly string[] default_script = {
-		"120 print",
-		"400 print",
-		"401 touch 480 420",
-		"404 release",
+		"30 print",
+		"100 print",
+		"200 touch 480 490",
+		"203 release",
+		"230 print",
+		"260 touch 480 490",
+		"263 release",
+		"300 print",
+		"420 print",
+		"440 touch 300 440",
+		"443 release",
 		"460 print",
 	};
 
-	static int Main(string[] args)
+	public static int Main(string[] args)
 	{
 		string[] script = args.Length > 0 ? File.ReadAllLines(args[0]) : default_script;
 
@@ -57,7 +66,8 @@ static class Program
 				break;
 			case "print":
 				step();
-				Console.WriteLine("frame " + Time.frameCount + "  gamPha " + Glb.Wk.game_system.gameLibWork.gamPha + "  text: " + string.Concat(text));
+				Console.WriteLine("frame " + Time.frameCount + "  gamPha " + Glb.Wk.game_system.gameLibWork.gamPha + ":");
+				foreach (string l in text) Console.WriteLine("    " + l);
 				break;
 			}
 		}
@@ -68,12 +78,54 @@ static class Program
 	static Touch last_touch;
 	static List<string> text = new List<string>();
 
-	// One frame; keeps what the game handed to the font during it.
+	// One frame; then reads the text on screen.
 	static void step()
 	{
-		Font font = Resources.Load("font/ume-pgc5") as Font;
-		if (font != null) font.handed.Clear();
 		EngineHost.Step();
-		text = font != null ? new List<string>(font.handed) : new List<string>();
+		text = screen_text();
+	}
+
+	// The glyphs in the layer meshes the game drew this frame, as lines from the top, read left
+	// to right. A glyph is a quad whose material shows the font's texture; its cell in that
+	// texture tells the character. Outline copies (a few pixels off) are read once.
+	static List<string> screen_text()
+	{
+		List<string> lines = new List<string>();
+		Font font = Resources.Load("font/ume-pgc5") as Font;
+		if (font == null) return lines;
+		List<Vector3> glyphs = new List<Vector3>();	// x, y, character
+		for (int layer = 1; layer < 8; layer++) {
+			GameObject obj = GameObject.Find("mesh " + layer);
+			if (obj == null) continue;
+			Mesh mesh = obj.GetComponent<MeshFilter>().mesh;
+			Material[] mtl = obj.GetComponent<MeshRenderer>().materials;
+			for (int sub = 0; sub < mesh.subMeshCount && sub < mtl.Length; sub++) {
+				if (mtl[sub].mainTexture != font.material.mainTexture) continue;
+				int[] tri = mesh.GetTriangles(sub);
+				for (int k = 0; k + 5 < tri.Length; k += 6) {
+					int v = tri[k];
+					Vector2 uv = new Vector2((mesh.uv[v].x + mesh.uv[v + 2].x) / 2, (mesh.uv[v].y + mesh.uv[v + 2].y) / 2);
+					char c = font.CharacterAt(uv);
+					Vector3 p = mesh.vertices[v];
+					// A glyph clipped away to nothing, or off the screen, is not seen.
+					if (mesh.vertices[v + 1].x <= p.x || p.x < 0f || p.x >= Screen.width) continue;
+					if (c == '\0' || glyphs.Exists(g => g.z == c && Math.Abs(g.x - p.x) <= 3f && Math.Abs(g.y - p.y) <= 3f)) continue;
+					glyphs.Add(new Vector3(p.x, p.y, c));
+				}
+			}
+		}
+		glyphs.Sort((a, b) => Math.Abs(a.y - b.y) > 3f ? a.y.CompareTo(b.y) : a.x.CompareTo(b.x));
+		float last_x = 0f, last_y = float.MinValue;
+		foreach (Vector3 g in glyphs) {
+			if (Math.Abs(g.y - last_y) > 3f) {
+				lines.Add("");
+				last_y = g.y;
+			} else if (g.x - last_x > 40f) {
+				lines[lines.Count - 1] += "   ";
+			}
+			lines[lines.Count - 1] += (char)g.z;
+			last_x = g.x;
+		}
+		return lines;
 	}
 }

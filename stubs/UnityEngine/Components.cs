@@ -176,7 +176,7 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		internal const float duration = 5f;
-		internal bool playing;
+		internal bool playing = true;	// plays on awake, as Unity's default
 		internal bool paused;
 
 		public float time;
@@ -284,6 +284,8 @@ namespace UnityEngine
 			colors = new Color[0];
 			triangles.Clear();
 		}
+
+		public int[] GetTriangles(int submesh) { return triangles[submesh]; }
 
 		public void SetTriangles(int[] triangles, int submesh)
 		{

@@ -65,12 +65,14 @@ namespace UnityEngine
 		public bool flipped;
 	}
 
-	// Every requested character gets the same square glyph of glyph_size pixels.
+	// Every requested character gets a square glyph of glyph_size pixels, in its own cell of the
+	// font texture, cells handed out in request order.
 	public class Font : Object
 	{
 		internal const int glyph_size = 19;
 		const int tex_size = 256;
-		readonly HashSet<char> requested = new HashSet<char>();
+		const int cells_per_row = tex_size / glyph_size;
+		readonly List<char> cells = new List<char>();
 
 		public Material material;
 
@@ -81,25 +83,35 @@ namespace UnityEngine
 			material.mainTexture = new Texture2D(tex_size, tex_size, TextureFormat.ARGB32, false);
 		}
 
-		// Host-side, not Unity API: every string handed to the font, until the host clears it.
-		public readonly List<string> handed = new List<string>();
-
 		public void RequestCharactersInTexture(string characters)
 		{
-			handed.Add(characters);
-			foreach (char c in characters) requested.Add(c);
+			foreach (char c in characters) {
+				if (!cells.Contains(c)) cells.Add(c);
+			}
 		}
 
 		// False for a character not yet requested, as with Unity's dynamic fonts.
 		public bool GetCharacterInfo(char ch, out CharacterInfo info)
 		{
 			info = new CharacterInfo();
-			if (!requested.Contains(ch)) return false;
+			int cell = cells.IndexOf(ch);
+			if (cell < 0) return false;
+			float size = glyph_size / (float)tex_size;
 			info.index = ch;
 			info.width = glyph_size;
 			info.vert = new Rect(0f, 0f, glyph_size, -glyph_size);
-			info.uv = new Rect(0f, 0f, glyph_size / (float)tex_size, glyph_size / (float)tex_size);
+			info.uv = new Rect(cell % cells_per_row * size, cell / cells_per_row * size, size, size);
 			return true;
+		}
+
+		// Host-side, not Unity API: the character whose cell holds a texture point, else '\0', so
+		// the host can read the glyphs of a drawn mesh.
+		public char CharacterAt(Vector2 uv)
+		{
+			float size = glyph_size / (float)tex_size;
+			int col = (int)Math.Floor(uv.x / size), row = (int)Math.Floor(uv.y / size);
+			int cell = row * cells_per_row + col;
+			return col >= 0 && col < cells_per_row && cell >= 0 && cell < cells.Count ? cells[cell] : '\0';
 		}
 	}
 
@@ -185,10 +197,11 @@ namespace UnityEngine
 				return new Font(name);
 			case ".prefab":
 			case ".fbx":
-				// A placeholder model: each line of the file names a component it carries.
+				// A placeholder model: each line of the file names a component it carries, an
+				// engine type or a behaviour of the game.
 				GameObject obj = new GameObject(name, true);
 				foreach (string line in File.ReadAllLines(file)) {
-					if (line.Trim().Length > 0) obj.AddComponent(Type.GetType("UnityEngine." + line.Trim(), true));
+					if (line.Trim().Length > 0) obj.AddComponent(component_type(line.Trim()));
 				}
 				return obj;
 			case ".wav":
@@ -198,6 +211,16 @@ namespace UnityEngine
 			default:
 				return new TextAsset(name, File.ReadAllBytes(file));
 			}
+		}
+
+		static Type component_type(string name)
+		{
+			Type t = Type.GetType("UnityEngine." + name);
+			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
+				if (t == null) t = a.GetType(name);
+			}
+			if (t == null) throw new TypeLoadException("no component type " + name);
+			return t;
 		}
 
 		// The sample rate of a WAV header ("RIFF", little-endian at byte 24), else 44100.
