@@ -17,7 +17,7 @@ public partial class gameSystem
 	public static readonly string[] emy_leader_setumei_tbl = name_tbl_make("leader", 20);
 
 	// Names of the chest monsters 156..161, by monster number - 156.
-	private readonly string[] hako_name_tbl = name_tbl_make("hako", 6);
+	private readonly string[] hako_name_tbl = name_tbl_make("hako", 244);
 
 	// Animation clips of the enemy models: 0 waiting (looped), 1 hit, 2 action, with their layers.
 	private readonly string[] emy_anime_name_tbl = { "emy_anime_0", "emy_anime_1", "emy_anime_2" };

@@ -3,10 +3,10 @@ using System;
 public partial class gameSystem
 {
 	// Arena cups (four, the fifth slot is the exit).
-	private static string[] tougijyou_cup_tbl = tbl3_names("cup", 4);
+	private static string[] tougijyou_cup_tbl = name_tbl_make("cup", 4);
 
 	// Enemy group names by cup * 12 + rank * 4 + round.
-	private string[] tougijyou_emy_grp_name = tbl3_names("team", 48);
+	private string[] tougijyou_emy_grp_name = name_tbl_make("team", 48);
 
 	// Per cup * 3 + rank: level guide and entry fee.
 	private int[,] tougijyou_info_tbl = new int[,] {
@@ -17,10 +17,10 @@ public partial class gameSystem
 	};
 
 	// Entry conditions, by cup * 3 + rank.
-	private static string[] tougijyou_jyouken_list = tbl3_names("rule", 12);
+	private static string[] tougijyou_jyouken_list = name_tbl_make("rule", 12);
 
 	// Rank names.
-	private static string[] tougijyou_level_tbl = tbl3_names("rank", 3);
+	private static string[] tougijyou_level_tbl = name_tbl_make("rank", 3);
 
 	// Prize icon pattern by cup * 3 + rank, -1 for none.
 	private int[] tougijyou_syouhin_icon_tbl = new int[] { -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 };

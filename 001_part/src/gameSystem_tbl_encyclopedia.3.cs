@@ -4,12 +4,12 @@ public partial class gameSystem
 {
 	// Monster book order: a heading (-2 for heading 0 ... -13 for heading 11) and then its
 	// monsters. From the -13 heading on the list needs item 433.
-	private static short[] mon_zukan_narabi_tbl = zukan_narabi_rows3(12, 317);
+	private static short[] mon_zukan_narabi_tbl = zukan_narabi_tbl_make(12, 317);
 
 	// List positions of the headings of mon_zukan_narabi_tbl.
-	private static int[] mon_zukan_atama_tbl = zukan_atama_rows3(12, 317);
+	private static int[] mon_zukan_atama_tbl = zukan_atama_tbl_make(12, 317);
 
-	private static short[] zukan_narabi_rows3(int heads, int monsters)
+	private static short[] zukan_narabi_tbl_make(int heads, int monsters)
 	{
 		int per = (monsters + heads - 1) / heads;
 		short[] ret = new short[monsters + heads];
@@ -23,7 +23,7 @@ public partial class gameSystem
 		return ret;
 	}
 
-	private static int[] zukan_atama_rows3(int heads, int monsters)
+	private static int[] zukan_atama_tbl_make(int heads, int monsters)
 	{
 		int per = (monsters + heads - 1) / heads;
 		int[] ret = new int[heads];
@@ -34,10 +34,10 @@ public partial class gameSystem
 	}
 
 	// Heading names of the monster book, by -(entry) - 2.
-	private static string[] zukan_kasira_str = tbl3_names("group", 12);
+	private static string[] zukan_kasira_str = name_tbl_make("group", 12);
 
 	// Attribute names, by column 14 of the monster data.
-	private static string[] zukan_zoku_name_tbl = tbl3_names("element", 8);
+	private static string[] zukan_zoku_name_tbl = name_tbl_make("element", 8);
 
 	// Book cameras: x, y, z, rotation x, y, z, field of view. Row 0 is the book's start, row 1
 	// the mission preview.
@@ -47,11 +47,11 @@ public partial class gameSystem
 	};
 
 	// Book camera x, y by the low byte of the model number.
-	private float[,] zukan_mon_cam_tbl = tbl3_same_rect<float>(256, 0f, 1.5f);
+	private float[,] zukan_mon_cam_tbl = same_rect_tbl<float>(256, 0f, 1.5f);
 
 	// Habitat points on the world map: x, y, and 0 when the point is on the world map page.
-	private int[,] seisoku_point_tbl = tbl3_same_rect<int>(16, 320, 240, 0);
+	private int[,] seisoku_point_tbl = same_rect_tbl<int>(16, 320, 240, 0);
 
 	// Habitat names, by habitat point.
-	private static string[] seisoku_point_name = tbl3_names("area", 16);
+	private static string[] seisoku_point_name = name_tbl_make("area", 16);
 }

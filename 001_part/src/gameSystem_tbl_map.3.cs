@@ -12,16 +12,16 @@ public partial class gameSystem
 
 	private static string[] map_str_rows3(int count)
 	{
-		string[] ret = tbl3_names("map", count);
+		string[] ret = name_tbl_make("map", count);
 		ret[KEY_DIR_26] = "NO DATA";
 		return ret;
 	}
 
 	// (stop area, zoom limit) pairs by map number - 1. No pair keeps the default limit.
-	private int[][] map_zoom_limit_tbl = tbl3_same_rows<int>(64);
+	private int[][] map_zoom_limit_tbl = same_row_tbl(64, new int[0]);
 
 	// Object types and the stop areas that enable them, by map number - 1: element 0 is the type.
-	private short[][] top_obj_make_area_tbl = tbl3_same_rows<short>(64, 0);
+	private short[][] top_obj_make_area_tbl = same_row_tbl(64, new short[] { 0 });
 
 	// Cloud spawns: x offset, pattern (kumo00_ptn starts at 446), x and y speed.
 	private int[,] top_obj_make_tbl = new int[,] {
@@ -59,16 +59,16 @@ public partial class gameSystem
 	};
 
 	// Name offsets from each world point.
-	private int[,] world_point_str_pos_tbl = tbl3_same_rect<int>(32, 0, 24);
+	private int[,] world_point_str_pos_tbl = same_rect_tbl<int>(32, 0, 24);
 
 	// Point sprite by colour type of world_point_tbl.
 	private int[] point_col_tb = new int[] { 130, 131, 132, 133 };
 
 	// World point names, by point.
-	public static string[] mini_map_str = tbl3_names("town", 32);
+	public static string[] mini_map_str = name_tbl_make("town", 32);
 
 	// Landing tile (x, y) of the ship jump, by world point.
-	private int[][] ship_jump_pos_tbl = tbl3_same_rows<int>(32, 2, 2);
+	private int[][] ship_jump_pos_tbl = same_row_tbl(32, new int[] { 2, 2 });
 
 	// Screen shake offsets (x, y), six steps.
 	private int[][] shake_pos_tbl = new int[][] {
@@ -132,7 +132,7 @@ public partial class gameSystem
 	private int[] stopFloorTable = new int[] { -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 };
 
 	// Conveyor floor tiles (first, last) by map kind; a first of -1 means none.
-	private int[][] walkFloorTable = tbl3_same_rows<int>(16, -1, -1);
+	private int[][] walkFloorTable = same_row_tbl(16, new int[] { -1, -1 });
 
 	// Throw arc: y steps by row (max 4, 5, 6, 7), one entry per count 0..max.
 	private sbyte[][] ply_act_ach_tbl = new sbyte[][] {
@@ -146,5 +146,5 @@ public partial class gameSystem
 	private int[] ply_act_kyori_tbl = new int[] { 3, 3, 3, 2, 2, 2, 2, 1, 1, 1 };
 
 	// Move type restored for a mechanism, by think value.
-	private sbyte[][] mst_think_tbl = tbl3_same_rows<sbyte>(128, 0);
+	private sbyte[][] mst_think_tbl = same_row_tbl(128, new sbyte[] { 0 });
 }

@@ -3,7 +3,7 @@ using System;
 public partial class gameSystem
 {
 	// Monster names, by monster number (as many as the English names).
-	public static string[] monster_name_tbl = tbl3_names("monster", 400);
+	public static string[] monster_name_tbl = name_tbl_make("monster", 400);
 
 	// Monster data by monster number (317, the range the random summon rolls): model, size (0 plain, 1, 2, 4 wide, 7 special), scale
 	// percent, habitat point (-1 none), steal item (-1 none), level, leader effect.
@@ -38,5 +38,5 @@ public partial class gameSystem
 	}
 
 	// The five skills of each monster skill set, by set number.
-	private short[][] monster_skill_tbl = tbl3_same_rows<short>(317, 0, 0, 0, 0, 0);
+	private short[][] monster_skill_tbl = same_row_tbl(317, new short[] { 0, 0, 0, 0, 0 });
 }

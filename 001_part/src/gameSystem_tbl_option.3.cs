@@ -43,5 +43,5 @@ public partial class gameSystem
 	};
 
 	// sys_save slot of each option, -1 for options that only run something.
-	private static sbyte[] systemSaveTable = new sbyte[] { 2, 26, -1, 29, -1, 6, 22, 45, 3, 28, 41, -1, -1, 25, -1, -1 };
+	private static sbyte[] systemSaveTable = new sbyte[] { 2, 26, -1, 29, -1, 6, 22, 45, 3, 28, 41, -1, KEY_DIR_SC_UP, 25, -1, -1 };
 }

@@ -12,7 +12,7 @@ public partial class gameSystem
 	};
 
 	// Preview camera x, y by mission.
-	private float[,] mission_cam_tbl = tbl3_same_rect<float>(20, 0f, 1.5f);
+	private float[,] mission_cam_tbl = same_rect_tbl<float>(20, 0f, 1.5f);
 
 	// Mission rewards: item number (-1 for gold) and amount.
 	private short[,] mission_housyuu_tbl = new short[,] {
@@ -25,13 +25,13 @@ public partial class gameSystem
 	// Mission rank names, by mission / 6.
 	private static string[] mission_lv_tbl = new string[] { "1", "2", "3", "4" };
 
-	private static string[] mission_name_tbl = tbl3_names("mission", 20);
+	private static string[] mission_name_tbl = name_tbl_make("mission", 20);
 
 	// Per mission: place, two description lines, reward, reward while item 429 is held.
-	private static string[][] mission_setumei_tbl = tbl3_name_rows("mission text", 20, 5);
+	private static string[][] mission_setumei_tbl = name_tbl2_make("mission text", 20, 5);
 
 	// Quest names, by quest number.
-	private static string[] quest_name_tbl = tbl3_names("quest", 120);
+	private static string[] quest_name_tbl = name_tbl_make("quest", 120);
 
 	// Quest list order: four ranges 0-57, 58-102, 103-114 and 115 to the end.
 	private static short[] quest_narabi_tbl = quest_narabi_rows3(120);
@@ -46,8 +46,8 @@ public partial class gameSystem
 	}
 
 	// Per quest: client, place, two description lines, clear condition.
-	private static string[][] quest_setumei_tbl = tbl3_name_rows("quest text", 120, 5);
+	private static string[][] quest_setumei_tbl = name_tbl2_make("quest text", 120, 5);
 
 	// Play record labels, one per row of the record screen (at most 12).
-	private static string[] rireki_str_tbl = tbl3_names("record", 12);
+	private static string[] rireki_str_tbl = name_tbl_make("record", 12);
 }

@@ -22,10 +22,10 @@ public partial class gameSystem
 	private static string[] zwrite_tbl = new string[] { "ZWrite Off", "ZWrite On" };
 
 	// Texture x offset of each attack frame on a character's strip sheet (eight frames).
-	private float[][] mat_tx_ofs_pos_tbl = tbl3_same_rows<float>(8, 0f, 0.125f, 0.25f, 0.375f, 0.5f, 0.625f, 0.75f, 0.875f);
+	private float[][] mat_tx_ofs_pos_tbl = same_row_tbl(8, new float[] { 0f, 0.125f, 0.25f, 0.375f, 0.5f, 0.625f, 0.75f, 0.875f });
 
 	// Particle effects by effect number: offset x, y, z, sizes (3) and speed.
-	private float[,] pefe_dat_tbl = tbl3_same_rect<float>(320, 0f, 0f, 0f, 1f, 1f, 1f, 1f);
+	private float[,] pefe_dat_tbl = same_rect_tbl<float>(320, 0f, 0f, 0f, 1f, 1f, 1f, 1f);
 
 	// sin of 0 to 90 degrees times 65535.
 	private int[] sin90_tbl = sin90_rows3();

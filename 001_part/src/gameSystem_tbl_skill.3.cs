@@ -19,13 +19,13 @@ public partial class gameSystem
 	}
 
 	// Skill names, by skill number.
-	public static string[] skill_name_tbl = tbl3_names("skill", 304);
+	public static string[] skill_name_tbl = name_tbl_make("skill", 304);
 
 	// Two description lines per skill: skill number * 2 and * 2 + 1.
-	private static string[] skill_setumei_tbl = tbl3_names("skill text", 608);
+	private static string[] skill_setumei_tbl = name_tbl_make("skill text", 608);
 
 	// Target range names, by column 3 of skill_data_tbl.
-	private string[] tag_hani_moji = tbl3_names("target", 19);
+	private string[] tag_hani_moji = name_tbl_make("target", 19);
 
 	// Attribute levels needed (three attributes) for the special skills numbered from 61.
 	private short[][] special_skill_lv = special_skill_rows3(23);

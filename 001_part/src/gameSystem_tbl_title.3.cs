@@ -15,7 +15,7 @@ public partial class gameSystem
 	private static int[] title_bg_spd_tbl = new int[] { 32768, 49152, 65535 };
 
 	// "New" mark of the title screen (pattern 445).
-	private static short[] title_new_ptn = tbl3_ptn_grid(1, 1, 64, 32);
+	private static short[] title_new_ptn = cell_ptn_tbl(1, 64, 32, 1);
 
 	// Blink of the destination mark: alpha taken off, ten steps.
 	private int[] mark_alpha_tbl = new int[] { 0, 10, 20, 30, 40, 50, 40, 30, 20, 10 };
