@@ -36,6 +36,7 @@ public class GameMain : MonoBehaviour {
 			game_sys.not_flip_cnt_ctrl();
 			game_sys.game_exec();
 			game_sys.req_flush(0);
+			game_sys.req_end();
 			// 1 loads the map's resources, 2 (a warp within the same map) only finishes the load.
 			if (game_sys.coroutine_make_flg != 0) {
 				game_sys.coroutine_pha = game_sys.coroutine_make_flg;

@@ -67,7 +67,8 @@ namespace Slb {
 		}
 
 		private static AudioSource src_get(int ch) {
-			if (src == null) {
+			// Made again when the scene that held it is gone.
+			if (src == null || src[0] == null) {
 				GameObject obj = new GameObject("SndDrv");
 				src = new AudioSource[AudioTable.CH_MAX];
 				for (int i = 0; i < AudioTable.CH_MAX; i++) {

@@ -14,16 +14,22 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// Presses (mode 1) or releases (mode 2) the key at x,y as a touch would.
+	/// Presses (mode 1) or releases (mode 2) the key at x,y as a touch would: it counts as a held
+	/// touch, and the event goes into the touch buffer, which sys_touch_ctrl replays at the start
+	/// of the next frame.
 	/// </summary>
 	void sys_key_chk(int x, int y, int mode)
 	{
 		if (mode == 1) {
-			sys_key_button_on(x, y, 1);
+			sys_key_old_cnt = sys_key_old_cnt < 0 ? 1 : sys_key_old_cnt + 1;
+		} else if (sys_key_old_cnt > 0) {
+			sys_key_old_cnt--;
 		}
-		else if (mode == 2) {
-			sys_key_button_off(x, y, 1);
-		}
+		int i = sys_touch_on_cnt[sys_touch_swap];
+		sys_touch_on_cnt[sys_touch_swap] = (i + 1) % SYS_TOUCH_MAX;
+		sys_touch_on_buff[sys_touch_swap, i, 0] = mode == 1 ? 0 : 2;
+		sys_touch_on_buff[sys_touch_swap, i, 1] = x;
+		sys_touch_on_buff[sys_touch_swap, i, 2] = y;
 	}
 
 	/// <summary>
