@@ -317,7 +317,7 @@ public partial class gameSystem {
 					}
 					sys_key_req_num_tag(x, 1);
 					// Buttons sit 261 units apart: button 0 at x 258, button 1 at x 519.
-					draw_win_cur_area(app, 258 + x * 261, 160 + 139, 183, 33, col_m, 32 + x);
+					draw_win_cur_area(app, 258 + x * 261, 160 + 139, 183, 33, col_m, KEY_DIR_0 + x);
 					if (japan) {
 						drawString_sub(app, ask_str[x], 168 + 180 + x * 261, 160 + 152, flg);
 					} else {
