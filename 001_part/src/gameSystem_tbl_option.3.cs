@@ -37,7 +37,7 @@ public partial class gameSystem
 		new string[] { "OFF", "ON" },
 		new string[] { "実行" },
 		new string[] { "OFF", "ON" },
-		new string[] { "OFF", "ON" },
+		new string[] { "EASY", "NORMAL", "HARD", "HELL" },
 		new string[] { "OFF", "ON" },
 		new string[] { "OFF", "ON" },
 	};

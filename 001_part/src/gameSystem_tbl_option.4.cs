@@ -7,7 +7,7 @@ public partial class gameSystem
 
 	// Value count of each option (opt_dat_str row length), and the x of its name; its value is
 	// drawn 541 to the right.
-	private readonly sbyte[] opt_idx_cnt = { 1, 1, 1, 3, 1, 3, 2, 2, 2, 3, 2, 1, 2, 2, 2, 2 };
+	private readonly sbyte[] opt_idx_cnt = { 1, 1, 1, 3, 1, 3, 2, 2, 2, 3, 2, 1, 2, 4, 2, 2 };
 	private readonly short[] opt_pos_x = Enumerable.Repeat((short)118, 16).ToArray();
 
 	// iCade options (icade_opt_typ_tbl order): value count of each (on/off, one button each)

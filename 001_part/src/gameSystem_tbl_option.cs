@@ -16,7 +16,7 @@ public partial class gameSystem
 		new string[] { "OFF", "ON" },
 		new string[] { "Run" },
 		new string[] { "OFF", "ON" },
-		new string[] { "OFF", "ON" },
+		new string[] { "Easy", "Normal", "Hard", "Expert" },
 		new string[] { "OFF", "ON" },
 		new string[] { "OFF", "ON" },
 	};
