@@ -15,8 +15,8 @@ public partial class gameSystem
 	}
 
 	// Yes / no answers of the two-button dialogs (index 0 and 1).
-	public static readonly string[] ask_str = name_tbl_make("ask", 2);
-	public static readonly string[] e_ask_str = name_tbl_make("ask", 2);
+	public static readonly string[] ask_str = { "はい", "いいえ" };
+	public static readonly string[] e_ask_str = { "Yes", "No" };
 
 	// Game clear screen, one line per entry.
 	private readonly string[] clear_msg_str = name_tbl_make("clear", 3);

@@ -31,7 +31,7 @@ public partial class gameSystem
 	public int last_mv_y;
 	public int last_mv_timer;
 	public int touch_time;
-	public int touch_mode;		// 0: a touch selects at once
+	public int touch_mode;		// 0: a touch on another item first moves the cursor there
 
 	// Canvas mapping of raw touches (scale 1, no rotation, offsets not yet computed).
 	public float canvas_rotate;
