@@ -7,7 +7,8 @@ public partial class gameSystem
 
 	/// <summary>
 	/// Main map, file type 0: width and height as in map_ex_ptn_tbl_get, then two bytes per cell
-	/// (low byte first), row by row. The low 12 bits are the cell code, its low byte the tile.
+	/// (low byte first), row by row. The low 12 bits are the cell code, its low byte the tile;
+	/// the top 4 bits are the height that gctrl_map_height_get reads.
 	/// </summary>
 	void gctrl_map_ptn_tbl_get(gameSystem.GameLib app, int map_num, int pla_num)
 	{
@@ -35,15 +36,17 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// Cell heights, file type 4: the same header, then one byte per cell, low 4 bits used.
+	/// Cell heights: the top 4 bits of each file type 0 cell (type 4 is the enemy table that
+	/// map_emy_tbl_get reads).
 	/// </summary>
 	void gctrl_map_height_get(gameSystem.GameLib app, int map_num, int pla_num)
 	{
-		int i, j, rp = 4;
-		int ret = map_data_read(app, 4, map_idx_get(app, map_num, pla_num), app.any_buff);
+		int i, j, rp = 5;
+		int ret = map_data_read(app, 0, map_idx_get(app, map_num, pla_num), app.any_buff);
 		for (j = 0; j < app.map_size_y; j++) {
 			for (i = 0; i < app.map_size_x; i++) {
-				app.map_dat_height[i][j] = (sbyte)((ret > 4) ? (app.any_buff[rp++] & 15) : 0);
+				app.map_dat_height[i][j] = (sbyte)((ret > 4) ? ((app.any_buff[rp] & 0xff) >> 4) : 0);
+				rp += 2;
 			}
 		}
 	}
@@ -69,8 +72,9 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// Scrolls the view drawn at ofs_x,ofs_y (size put_w x put_h) to follow xpos,ypos. mode 1 or
-	/// next_sroll_init jumps to the centred position; otherwise scroll_map's dead zone applies.
+	/// Scrolls the view drawn at ofs_x,ofs_y (size put_w x put_h) to follow xpos,ypos. mode 1, or a
+	/// call while the next_sroll_init count is left (one used per call), jumps to the centred
+	/// position; otherwise scroll_map's dead zone applies.
 	/// </summary>
 	void gctrl_scroll_map(gameSystem.GameLib app, int xpos, int ypos, int ofs_x, int ofs_y, int put_w, int put_h, int mode)
 	{
@@ -79,7 +83,7 @@ public partial class gameSystem
 		if (mode != 0 || app.next_sroll_init != 0) {
 			app.scr_x = scroll_base_x_get(app, xpos - put_w / 2 + app.scr_put_dot_size_x / 2, 0);
 			app.scr_y = scroll_base_y_get(app, ypos - put_h / 2 + app.scr_put_dot_size_y / 2, 0);
-			app.next_sroll_init = 0;
+			if (app.next_sroll_init > 0) app.next_sroll_init--;
 			app.map_rewrite_flg = 1;
 		}
 		else {

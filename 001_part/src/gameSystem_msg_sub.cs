@@ -12,7 +12,6 @@ public partial class gameSystem
 	void msg_game_set(gameSystem.GameLib app)
 	{
 		int num = 0;
-		app.scr_msg_idx++;
 		while ((app.scr_data[app.scr_msg_idx + 1] & 255) >= 48 && (app.scr_data[app.scr_msg_idx + 1] & 255) <= 57) {
 			app.scr_msg_idx++;
 			num = num * 10 + (app.scr_data[app.scr_msg_idx] & 255) - 48;

@@ -60,13 +60,13 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// Bits of the keys tagged 7 (up), 8 (down), 9 (left) and 10 (right) whose tag bit is in
-	/// mask and whose pad direction is held.
+	/// Bits of the keys tagged 7 (up), 8 (right), 9 (down) and 10 (left), the order of
+	/// btntrg_tag_typ_set, whose tag bit is in mask and whose pad direction is held.
 	/// </summary>
 	long dim_key_tag_dir_btn_get(int mask)
 	{
 		long joy = 0;
-		int[] dir_btn = { 0, 2, 3, 1 };
+		int[] dir_btn = { 0, 1, 2, 3 };
 		for (int i = 0; i < KEY_ALL_WORK_IDX; i++) {
 			if (sys_button_key[i, 0] == -1) continue;
 			int tag = (int)sys_button_key[i, KEY_DIR_1];

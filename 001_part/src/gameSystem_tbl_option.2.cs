@@ -24,8 +24,8 @@ public partial class gameSystem
 	private readonly string[] icade_opt_str = name_tbl_make("icade", 3);
 	private readonly string[] icade_opt_btn_str = name_tbl_make("button", 8);
 
-	// Joy bit of each touch key number (key n sets bit n), and the shortcut keys of list rows
-	// (touch keys KEY_DIR_0 on).
-	private readonly long[] key_idx_flg_tbl = Enumerable.Range(0, 64).Select(i => 1L << i).ToArray();
+	// Joy bit of each touch key number (key n sets bit n; keys 64 and up have none), and the shortcut
+	// keys of list rows (touch keys KEY_DIR_0 on).
+	private readonly long[] key_idx_flg_tbl = Enumerable.Range(0, KEY_ALL_WORK_IDX).Select(i => i < 64 ? 1L << i : 0L).ToArray();
 	private readonly long[] key_def_tbl = Enumerable.Range(KEY_DIR_0, KEY_DIR_MAX - KEY_DIR_0).Select(i => 1L << i).ToArray();
 }
