@@ -1,6 +1,6 @@
 // Does Unity's part for the game and no more: builds the scene's objects, runs the stand-in
 // engine's frame loop, feeds the touches and keys of a script, and prints at the frames asked for
-// the game phase and the text the game handed to the font in that frame.
+// the game phase and the text on screen: the glyphs the game drew that frame.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,7 +40,7 @@ public static class Program
 			string[] w = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 			if (w.Length < 2 || w[0].StartsWith("#")) continue;
 			int frame = int.Parse(w[0]);
-			while (Time.frameCount < frame - 1) step();
+			while (Time.frameCount < frame - 1) EngineHost.Step();
 			switch (w[1]) {
 			case "touch":	// touch x y: a finger down (or moved) at screen pixels, y from the top
 				Touch t = new Touch();
@@ -49,25 +49,25 @@ public static class Program
 				Input.SetTouches(t);
 				touching = true;
 				last_touch = t;
-				step();
+				EngineHost.Step();
 				break;
 			case "release":
 				last_touch.phase = TouchPhase.Ended;
 				Input.SetTouches(last_touch);
 				touching = false;
-				step();
+				EngineHost.Step();
 				Input.SetTouches();
 				break;
 			case "key":		// key NAME: pressed for one frame (a KeyCode name)
 				KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), w[2]);
 				Input.SetKey(k, true);
-				step();
+				EngineHost.Step();
 				Input.SetKey(k, false);
 				break;
 			case "print":
-				step();
+				EngineHost.Step();
 				Console.WriteLine("frame " + Time.frameCount + "  gamPha " + Glb.Wk.game_system.gameLibWork.gamPha + ":");
-				foreach (string l in text) Console.WriteLine("    " + l);
+				foreach (string l in screen_text()) Console.WriteLine("    " + l);
 				break;
 			}
 		}
@@ -76,14 +76,6 @@ public static class Program
 
 	static bool touching;
 	static Touch last_touch;
-	static List<string> text = new List<string>();
-
-	// One frame; then reads the text on screen.
-	static void step()
-	{
-		EngineHost.Step();
-		text = screen_text();
-	}
 
 	// The glyphs in the layer meshes the game drew this frame, as lines from the top, read left
 	// to right. A glyph is a quad whose material shows the font's texture; its cell in that
