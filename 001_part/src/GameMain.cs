@@ -22,6 +22,7 @@ public class GameMain : MonoBehaviour {
 	void Update () {
 		switch (mode) {
 		case GameMode.GameModeinit:
+			gameSystem.japan = Application.systemLanguage == SystemLanguage.Japanese;
 			game_sys.set_screen_size();
 			mode = GameMode.GameModeInitStart;
 			break;

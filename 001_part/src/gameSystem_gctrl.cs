@@ -28,11 +28,28 @@ public partial class gameSystem
 		app.map_size_y = (short)sy;
 		for (j = 0; j < sy; j++) {
 			for (i = 0; i < sx; i++) {
-				app.map_data[i][j] = ((app.any_buff[rp] & 0xff) | (app.any_buff[rp + 1] & 0xff) << 8) & 0x0fff;
+				app.map_data_put[i][j] = (app.any_buff[rp] & 0xff) | (app.any_buff[rp + 1] & 0xff) << 8;
+				app.map_data[i][j] = app.map_data_put[i][j] & 0x0fff;
 				rp += 2;
 			}
 		}
 		app.map_rewrite_flg = 1;
+		map_atr_get(app, map_num);
+	}
+
+	/// <summary>
+	/// The hit code limits of the map, from the file map_atr_file_table[map][0] names: 1801
+	/// little-endian 16-bit values, atrWlkStiStart, then atrWlk, atrWlkCnt and chgWlk, 600 each.
+	/// </summary>
+	void map_atr_get(gameSystem.GameLib app, int map_num)
+	{
+		if (file_read(map_atr_file_table[map_num][0], app.any_buff, 0, 3602) < 3602) return;
+		app.atrWlkStiStart = (short)((app.any_buff[0] & 0xff) | app.any_buff[1] << 8);
+		for (int i = 0; i < 600; i++) {
+			app.atrWlk[i] = (short)((app.any_buff[2 + i * 2] & 0xff) | app.any_buff[3 + i * 2] << 8);
+			app.atrWlkCnt[i] = (short)((app.any_buff[1202 + i * 2] & 0xff) | app.any_buff[1203 + i * 2] << 8);
+			app.chgWlk[i] = (short)((app.any_buff[2402 + i * 2] & 0xff) | app.any_buff[2403 + i * 2] << 8);
+		}
 	}
 
 	/// <summary>

@@ -32,9 +32,10 @@ public partial class gameSystem
 	// Events of each map [map][entry]: { event, tests... }, a negative event ends the list.
 	private readonly short[][][] eve_field_map_tbl = same_row_tbl(64, new short[][] { new short[] { -1 } });
 
-	// Encounter step range { min, max } of each map, and enemy groups and level limits by
-	// encounter area (rows 71..75 are the special areas).
-	private readonly short[][] encount_hosuu_tbl = same_row_tbl(64, new short[] { 16, 32 });
+	// Encounter steps of each map { base, least } (encounter_init: a battle after least to base + a
+	// few steps), and enemy groups and level limits by encounter area (rows 71..75 are the special
+	// areas).
+	private readonly short[][] encount_hosuu_tbl = same_row_tbl(64, new short[] { 30, 10 });
 	private readonly short[][] map_monster_group_tbl = same_row_tbl(128, new short[] { 0 });
 	private readonly short[] map_monster_lv_tbl = Enumerable.Repeat((short)100, 128).ToArray();
 

@@ -1,6 +1,7 @@
 // Does Unity's part for the game and no more: builds the scene's objects, runs the stand-in
 // engine's frame loop, feeds the touches and keys of a script, and prints at the frames asked for
-// the game phase and the text on screen: the glyphs the game drew that frame.
+// the game phase (on the field also the player's map, place and cell) and the text on screen: the
+// glyphs the game drew that frame.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,15 +59,19 @@ public static class Program
 				EngineHost.Step();
 				Input.SetTouches();
 				break;
-			case "key":		// key NAME: pressed for one frame (a KeyCode name)
+			case "key":		// key NAME [N]: held for N frames, one by default (a KeyCode name)
 				KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), w[2]);
 				Input.SetKey(k, true);
-				EngineHost.Step();
+				EngineHost.Run(w.Length > 3 ? int.Parse(w[3]) : 1);
 				Input.SetKey(k, false);
 				break;
 			case "print":
 				EngineHost.Step();
-				Console.WriteLine("frame " + Time.frameCount + "  gamPha " + Glb.Wk.game_system.gameLibWork.gamPha + ":");
+				gameSystem.GameLib app = Glb.Wk.game_system.gameLibWork;
+				// On the field (phase 13) the screen text can't show where the player stands.
+				string field = app.gamPha != 13 ? "" : string.Format(" map {0} place {1} cell {2},{3}",
+					app.scr_hensu[299], app.scr_hensu[300], app.gchr_x[app.plyIdx] / 60, app.gchr_y[app.plyIdx] / 60);
+				Console.WriteLine("frame " + Time.frameCount + "  gamPha " + app.gamPha + ":" + field);
 				foreach (string l in screen_text()) Console.WriteLine("    " + l);
 				break;
 			}

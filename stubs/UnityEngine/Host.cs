@@ -280,7 +280,18 @@ namespace UnityEngine
 
 		// The host decides when to stop; the request goes to the console log.
 		public static void Quit() { Console.WriteLine("Application.Quit"); }
+
+		// The language of the machine: the setting GAME_LANGUAGE (a SystemLanguage name), English by
+		// default.
+		public static SystemLanguage systemLanguage {
+			get {
+				SystemLanguage lang;
+				return Enum.TryParse(Environment.GetEnvironmentVariable("GAME_LANGUAGE"), out lang) ? lang : SystemLanguage.English;
+			}
+		}
 	}
+
+	public enum SystemLanguage { English = 10, Japanese = 22 }
 
 	public static class Handheld
 	{

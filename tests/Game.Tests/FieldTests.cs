@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+// A new game on the first map, played with the example's field script (examples/Title/field.txt).
+[Collection("engine")]
+public class FieldTests {
+
+	// The lines of the example script up to frame last.
+	static string[] Field(int last) {
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "examples/Title/field.txt"))) dir = Path.GetDirectoryName(dir);
+		return File.ReadAllLines(Path.Combine(dir, "examples/Title/field.txt"))
+			.Where(l => l.Length > 0 && char.IsDigit(l[0]) && int.Parse(l.Split(' ')[0]) <= last).ToArray();
+	}
+
+	[Fact]
+	public void Player_walks_is_stopped_by_a_wall_and_warps_to_place_1_and_back() {
+		using (GameRun run = new GameRun()) {
+			string[] frames = run.Run(Field(880));
+			Assert.Contains(frames, f => f.StartsWith("500  gamPha 13: map 0 place 0 cell 3,3"));
+			Assert.Contains(frames, f => f.StartsWith("560  gamPha 13: map 0 place 0 cell 5,3"));	// the wall at x 6
+			Assert.Contains(frames, f => f.StartsWith("620  gamPha 13: map 0 place 0 cell 5,7"));	// the tap
+			Assert.Contains(frames, f => f.StartsWith("720  gamPha 13: map 0 place 1 cell 5,5"));
+			Assert.Contains(frames, f => f.StartsWith("790  gamPha 13: map 0 place 0 cell 2,11"));
+			Assert.Contains(frames, f => f.StartsWith("880  gamPha 13: map 0 place 0 cell 18,11"));
+		}
+	}
+
+	[Fact]
+	public void Japanese_system_language_plays_the_japanese_script() {
+		using (GameRun run = new GameRun()) {
+			Environment.SetEnvironmentVariable("GAME_LANGUAGE", "Japanese");
+			try {
+				string[] frames = run.Run(Field(500));
+				Assert.True(gameSystem.japan);
+				Assert.Contains(frames, f => f.StartsWith("500  gamPha 13: map 0 place 0 cell 3,3"));
+			} finally {
+				Environment.SetEnvironmentVariable("GAME_LANGUAGE", null);
+			}
+		}
+	}
+}
