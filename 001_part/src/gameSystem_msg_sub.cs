@@ -140,8 +140,10 @@ public partial class gameSystem
 		int decide = 0;
 		if (app.dialogFlg == 0) {
 			if (app.shop_sel_flg == 0) {
-				if ((app.joyCnt & 1225L) == 0L && (app.joyTrg & 28672L) != 0L) {
-					int a = get_sc_key_idx(app.joyTrg & 28672L);
+				// Keys 15 to 17: the field's cockpit keeps 14 for its menu while a shop opened by
+				// scr_hensu[301] runs.
+				if ((app.joyCnt & 1225L) == 0L && (app.joyTrg & 229376L) != 0L) {
+					int a = get_sc_key_idx(app.joyTrg & 229376L) - 3;
 					if (app.selAsk != a) {
 						app.selAsk = a;
 						snd_req_sub(app, KEY_DIR_9, 1);
@@ -193,7 +195,7 @@ public partial class gameSystem
 						app.shop_sel_flg = 0;
 					}
 				} else if (app.have_item_list_max == 0) {
-				} else if ((app.joyTrg & (_KEY_DIR_SELECT | _KEY_DIR_2)) != 0L) {
+				} else if ((app.joyTrg & (_KEY_DIR_SELECT | _KEY_DIR_3)) != 0L) {
 					// With nothing counted yet, one of the row under the cursor is taken.
 					pay = 1;
 					if (app.shop_all_price == 0) {
@@ -305,7 +307,7 @@ public partial class gameSystem
 					b |= 4;
 				}
 				int row = a == max - 1 ? 2 : a;
-				draw_win_cur_area(app, 138, 120 + a * 90, 684, 80, f, 12 + a);
+				draw_win_cur_area(app, 138, 120 + a * 90, 684, 80, f, 15 + a);
 				drawString_sub(app, japan ? u[row] : x[row], 480, 148 + a * 90, b);
 			}
 			return;
@@ -330,12 +332,16 @@ public partial class gameSystem
 		_drawString(japan ? "合計" : "Total", 530, 250);
 		drawStringCenter(app.shop_all_price.ToString(), 760, 250);
 		draw_ptn(app, icon, 850, 252);
-		draw_win_cur_area(app, 530, 330, 340, 80, 32, 14);
+		draw_win_cur_area(app, 530, 330, 340, 80, 32, 15);
 		drawString_sub(app, app.shop_mode == 1 ? (japan ? "売る" : "Sell") : (japan ? "買う" : "Buy"), 700, 358, 1);
 		if (app.shop_sel_flg == 2) {
 			window_draw(app, -screen_ofx, 266, screen_width, 108, KEY_DIR_4);
 			__setColor(app, 0xFFFFFF);
-			drawStringCenter(string.Format(japan ? "合計 {0} です。よろしいですか？" : "That comes to {0}. All right?", app.shop_all_price), 480, 280);
+			if (app.shop_mode == 1) {
+				drawStringCenter(string.Format(japan ? "{0} で引き取ります。よろしいですか？" : "I can give you {0} for that. All right?", app.shop_all_price), 480, 280);
+			} else {
+				drawStringCenter(string.Format(japan ? "合計 {0} です。よろしいですか？" : "That comes to {0}. All right?", app.shop_all_price), 480, 280);
+			}
 			for (int a = 0; a < 2; a++) {
 				int b = 256;
 				int fl = 1;
