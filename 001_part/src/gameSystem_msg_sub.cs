@@ -313,7 +313,9 @@ public partial class gameSystem
 			return;
 		}
 		if (app.have_item_list_max == 0) {
-			drawStringCenter(japan ? "売れる物を持っていません" : "Nothing to sell!", 480, 235);
+			if (app.shop_mode == 1) {
+				drawStringCenter(japan ? "売れる物を持っていません" : "Nothing to sell!", 480, 235);
+			}
 			return;
 		}
 		for (int i = 0; i < 2; i++) {

@@ -18,11 +18,19 @@ public partial class gameSystem
 
 	// Goods of each shop (shop_menu_make's shop_no): shop 1 a field shop, shop 9 the paid shop.
 	private readonly short[][] shop_goods_tbl = Enumerable.Range(0, 16).Select(i =>
-		i == 1 ? new short[] { 0, 1, 9, 90, 198 } :
+		i == 1 ? new short[] { 0, 1, 9, 90, 197, 198 } :
 		i == 9 ? new short[] { 426, 427, 428, 429, 433 } : new short[0]).ToArray();
 
 	// Price of each item (paid points for the paid shop's goods); shops buy at half price and
 	// take none priced 0.
-	private readonly int[] item_price_tbl = Enumerable.Range(0, 450).Select(i =>
-		i < 90 ? 10 + i % 10 * 10 : i < 257 ? 100 + (i - 90) % 10 * 50 : i >= 426 && i <= 433 ? 100 : 0).ToArray();
+	private readonly int[] item_price_tbl = Enumerable.Range(0, 450).Select(i => item_price_make(i)).ToArray();
+
+	private static int item_price_make(int i)
+	{
+		if (i == 197) return 2000000;	// more than the 999999 gold of a new game
+		if (i < 90) return 10 + i % 10 * 10;
+		if (i < 257) return 100 + (i - 90) % 10 * 50;
+		if (i >= 426 && i <= 433) return 100;
+		return 0;
+	}
 }
