@@ -32,10 +32,7 @@ public class MessageTests {
 		}
 	}
 
-	const string QuestionOnItsOwnPage = "needs the map-0 script's questions (\\102, \\103) on a page of their own (\\K) and "
-		+ "%j targets parted by ':'";
-
-	[Fact(Skip = QuestionOnItsOwnPage)]
+	[Fact]
 	public void A_choice_answered_yes_goes_on_at_its_answer() {
 		using (GameRun run = new GameRun()) {
 			// From 3,3 to 1,2, facing the person at 1,1; select; read the question; Yes.
@@ -46,7 +43,7 @@ public class MessageTests {
 		}
 	}
 
-	[Fact(Skip = QuestionOnItsOwnPage)]
+	[Fact]
 	public void The_inn_jumps_by_the_gold_held() {
 		using (GameRun run = new GameRun()) {
 			// From 3,3 to 4,2, facing the innkeeper at 4,1; the royal suite: %j takes \4102.
