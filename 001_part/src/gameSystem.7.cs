@@ -481,9 +481,9 @@ public partial class gameSystem {
     int s_x;
     int loop_flg = 0;
     app.map_write_ofx = app.map_write_ofy = 0;
-    // When scr_flg[1] is set, the camera tracks view_x/view_y directly. It is clamped only against
-    // the bound in the direction it moved.
-    if ( app.scr_flg[1] != 0 ) {
+    // When scr_flg[KEY_DIR_1] (the fixed view) is set, the camera tracks view_x/view_y directly. It
+    // is clamped only against the bound in the direction it moved.
+    if ( app.scr_flg[KEY_DIR_1] != 0 ) {
       s_x = app.view_x - app.scr_x;
       if ( s_x > 0 ) {
         app.scr_x = app.view_x;

@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The field events of the map-0 script, played with the example's script (examples/Title/events.txt).
+[Collection("engine")]
+public class EventTests {
+
+	// The lines of the example script up to frame last.
+	static string[] Events(int last) {
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "examples/Title/events.txt"))) dir = Path.GetDirectoryName(dir);
+		return File.ReadAllLines(Path.Combine(dir, "examples/Title/events.txt"))
+			.Where(l => l.Length > 0 && char.IsDigit(l[0]) && int.Parse(l.Split(' ')[0]) <= last).ToArray();
+	}
+
+	static string At(string[] frames, int frame) {
+		return frames.Single(f => f.StartsWith(frame + "  gamPha 13:"));
+	}
+
+	[Fact]
+	public void A_choice_answered_no_says_so_and_yes_lets_a_member_join() {
+		using (GameRun run = new GameRun()) {
+			string[] frames = run.Run(Events(876));
+			Assert.Contains("party 0 items", At(frames, 700));
+			Assert.Contains("Maybe another time, then.", At(frames, 700));
+			Assert.Contains("party 0,1 items", At(frames, 876));
+		}
+	}
+
+	[Fact]
+	public void The_inn_heals_a_hurt_member_and_takes_its_price() {
+		using (GameRun run = new GameRun()) {
+			run.Run(Events(1030));	// the inn's rows, the room first
+			gameSystem.GameLib app = GameRun.Game.gameLibWork;
+			app.scr_hensu[394] = 1;	// character 0's HP
+			foreach (KeyCode k in new[] { KeyCode.Y, KeyCode.T }) {
+				Input.SetKey(k, true);
+				EngineHost.Step();
+				Input.SetKey(k, false);
+				EngineHost.Run(2);
+			}
+			EngineHost.Run(40);
+			Assert.Equal(50, app.scr_hensu[394]);	// a new game's full HP
+			Assert.Equal(999989, (app.scr_hensu[308] & 0xffff) + app.scr_hensu[309] * 0x10000);
+		}
+	}
+
+	[Fact]
+	public void The_inn_keeps_the_gold_when_it_is_too_little() {
+		using (GameRun run = new GameRun()) {
+			string[] frames = run.Run(Events(1260));
+			Assert.Contains("gold 999989 ", At(frames, 1096));	// the room paid
+			Assert.Contains("gold 999989 ", At(frames, 1260));	// the royal suite refused
+		}
+	}
+
+	[Fact]
+	public void A_gift_gives_items_and_gold() {
+		using (GameRun run = new GameRun()) {
+			string[] frames = run.Run(Events(1440));
+			Assert.Contains("gold 1000089 party 0,1 items 3x2\n", At(frames, 1440).Replace("\r", ""));
+			Assert.Contains("You got 2 of item 3 and 100 gold.", At(frames, 1440));
+		}
+	}
+
+	[Fact]
+	public void A_chest_gives_its_items_once() {
+		using (GameRun run = new GameRun()) {
+			string[] frames = run.Run(Events(1620));
+			Assert.Contains("You found item 5 x2.", At(frames, 1540));
+			Assert.Contains("The chest is empty.", At(frames, 1620));
+			Assert.Contains("items 3x2,5x2\n", At(frames, 1620).Replace("\r", ""));
+		}
+	}
+
+	[Fact]
+	public void The_name_entry_takes_a_name() {
+		using (GameRun run = new GameRun()) {
+			string[] frames = run.Run(Events(1990));
+			Assert.Contains("A fine name, dan.", At(frames, 1990));
+			Assert.Equal("dan", GameRun.Game.gameLibWork.ply_name_tbl[0]);
+		}
+	}
+
+	[Fact]
+	public void A_step_on_cell_shows_its_message() {
+		using (GameRun run = new GameRun()) {
+			string[] frames = run.Run(Events(2098));
+			Assert.Contains("You stepped on a strange stone.", At(frames, 2098));
+		}
+	}
+
+	// An item's %i leaves item_chk's answer in scr_flg[1]; the camera keeps following the player
+	// (the fixed view is scr_flg[KEY_DIR_1]), so the warp cell is reached on screen and warps.
+	[Fact]
+	public void After_a_gift_the_warp_still_changes_place() {
+		using (GameRun run = new GameRun()) {
+			string[] frames = run.Run(Events(2600));
+			Assert.Contains("place 1 cell 5,5", At(frames, 2600));
+		}
+	}
+
+	[Fact]
+	public void The_jewel_and_colosseum_people_open_their_screens() {
+		using (GameRun run = new GameRun()) {
+			string[] frames = run.Run(Events(2460));
+			Assert.Contains("Jewel synthesis", At(frames, 2310));
+			Assert.Contains("Battle Arena", At(frames, 2420));
+			Assert.Contains("Come again.", At(frames, 2460));
+		}
+	}
+}
