@@ -12,25 +12,28 @@ public partial class gameSystem
 	private readonly int[] item_type_tbl = { 0, 1, 2, 4 };
 
 	// Per item { flags, kind, type, chr mask | jewel shape << 8 }.
-	// flags: 1 weapon, 2 armour, 4 hurts (item_type_tbl), 16 usable on the field, 32 owned stock,
-	// 128 usable in battle. kind: weapon kind, hurts type (hurts_type_size_tbl) or jewel rank.
-	// type: use type of a consumable (1..8 HP, 9..13 MP, 14..17 HP and MP, 58..60 skill gauge).
+	// flags: 1 weapon, 2 armour, 4 hurts (item_type_tbl), 0x100 jewel, 16 usable on the field, 32 owned stock,
+	// 64 used up when used (stock without it is kept), 128 usable in battle. kind: weapon kind,
+	// hurts type (hurts_type_size_tbl) or jewel rank. type: use type of a consumable (1..8 HP,
+	// 9..13 MP, 14..17 HP and MP, 58..60 skill gauge, 38 the escape from the map, 41 the warp).
 	private readonly int[][] item_dat_tbl = Enumerable.Range(0, 450).Select(i => item_dat_make(i)).ToArray();
 
 	private static int[] item_dat_make(int i)
 	{
-		if (i < 90) return new int[] { 128 | 32 | 16, 0, item_use_type_make(i), 255 };
+		if (i == 20 || i == 21) return new int[] { 64 | 32 | 16, 0, item_use_type_make(i), 255 };
+		if (i < 90) return new int[] { 128 | 64 | 32 | 16, 0, item_use_type_make(i), 255 };
 		if (i < 198) return new int[] { 32 | 1, 0, 0, 255 };
 		if (i < 257) return new int[] { 32 | 2, 0, 0, 255 };
 		if (i < 264) return new int[] { 32 | 4, (i - 257) % 5, 0, 255 };
-		if (i < 379) return new int[] { 32, 2, 0, (i - 264) % 4 << 8 };
+		if (i < 379) return new int[] { 0x100 | 32, i == 266 ? 3 : 2, 0, (i - 264) % 4 << 8 };
 		return new int[] { 0, 0, 0, 0 };
 	}
 
-	// Consumables 0..19 cover the heal types in order; the rest heal HP like item 0.
+	// Consumables 0..19 cover the heal types in order, 20 is the warp and 21 the escape (field
+	// only); the rest heal HP like item 0.
 	private static int item_use_type_make(int i)
 	{
-		int[] type = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 58, 59, 60 };
+		int[] type = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 58, 59, 60, 41, 38 };
 		return i < type.Length ? type[i] : 1;
 	}
 
@@ -40,7 +43,7 @@ public partial class gameSystem
 
 	private static int[] item_effect_make(int i)
 	{
-		if (i >= 90) return new int[] { -1, 0, 0, 0, 0, 0 };
+		if (i >= 90 || i == 20 || i == 21) return new int[] { -1, 0, 0, 0, 0, 0 };
 		int type = item_use_type_make(i);
 		int flg = 0;
 		if (type <= 8) flg = 1;

@@ -40,7 +40,7 @@ public partial class gameSystem
 	private readonly short[] jewel_rank_icon_tbl = { 0, 0, 0, 0 };
 
 	// Jewel combining of ranks 2 and 3: the jewels with a row, and the result of each pair (-1
-	// cannot combine).
-	private readonly short[] jewel_gousei_idx_tbl = { 264 };
-	private readonly int[,] jewel_gousei_tbl = { { -1 } };
+	// cannot combine). Jewels 264 and 265 (rank 2) give 266 (rank 3).
+	private readonly short[] jewel_gousei_idx_tbl = { 264, 265 };
+	private readonly int[,] jewel_gousei_tbl = { { -1, 266 }, { 266, -1 } };
 }

@@ -43,8 +43,17 @@ public partial class gameSystem
 	private readonly short[][] map_mon_png_tbl = same_row_tbl(64, new short[] { -1 });
 
 	// Escape targets of each area (scr_hensu[260]): { map, x, y, area } in tiles, a negative map
-	// has none and 9999 picks a row of the extra table { index, count }.
-	private readonly short[][] map_escape_tbl = same_row_tbl(64, new short[] { -1, 0, 0, -1 });
+	// has none and 9999 picks a row of the extra table { index, count }. Area 0, map 0's, leaves
+	// by its exit: beside the warp at 2,12, where one comes back from place 1.
+	private readonly short[][] map_escape_tbl = map_escape_rows(64);
+
+	private static short[][] map_escape_rows(int n)
+	{
+		short[][] ret = same_row_tbl(n, new short[] { -1, 0, 0, -1 });
+		ret[0] = new short[] { 0, 2, 11, -1 };
+		return ret;
+	}
+
 	private readonly short[] map_escape_ex_idx_tbl = { -1 };
 	private readonly short[][] map_escape_ex_tbl = { new short[] { 0, 0, 0, -1 } };
 
@@ -52,10 +61,11 @@ public partial class gameSystem
 	private readonly short[][] map_pos_tbl = same_row_tbl(64, new short[] { 10, 10 });
 
 	// Towns of the warp list on each world (world points 0..15 and 16..31): two world point bits
-	// each (-1 none), and the landing tile of each list entry.
-	private readonly short[][] map_bit_tbl = Enumerable.Range(0, 8).Select(i => new short[] { (short)i, -1 }).ToArray();
+	// each (-1 none), and the landing tile of each list entry. Map 0's entry is world point 0,
+	// known from the start; it lands at 10,12, the floor below the shop.
+	private readonly short[][] map_bit_tbl = { new short[] { 0, -1 } };
 	private readonly short[][] map_bit_tbl2 = Enumerable.Range(0, 8).Select(i => new short[] { (short)(16 + i), -1 }).ToArray();
-	private readonly short[][] map_jump_pos_tbl = same_row_tbl(8, new short[] { 10, 10 });
+	private readonly short[][] map_jump_pos_tbl = same_row_tbl(8, new short[] { 10, 12 });
 	private readonly int[,] e_world_point_str_pos_tbl = world_point_str_pos_make(32);
 
 	// Name offset { x, y } of each of the n world points.
