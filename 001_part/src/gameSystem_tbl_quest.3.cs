@@ -3,9 +3,10 @@ using System;
 public partial class gameSystem
 {
 	// Guild missions (KEY_DIR_8 of them, in ranks of six): target monster, kills needed, and the
-	// scr_hensu entry with the value it must reach to unlock the mission.
+	// scr_hensu entry with the value it must reach to unlock the mission. Mission 0 asks for one
+	// of monster 30, met in map 0's encounter area.
 	private int[,] mission_mon_tbl = new int[,] {
-		{ 0, 5, 85, 0 }, { 7, 5, 85, 0 }, { 14, 5, 85, 0 }, { 21, 5, 85, 0 }, { 28, 5, 85, 0 },
+		{ 30, 1, 85, 0 }, { 7, 5, 85, 0 }, { 14, 5, 85, 0 }, { 21, 5, 85, 0 }, { 28, 5, 85, 0 },
 		{ 35, 5, 85, 0 }, { 42, 5, 85, 0 }, { 49, 5, 85, 0 }, { 56, 5, 85, 0 }, { 63, 5, 85, 0 },
 		{ 70, 5, 85, 0 }, { 77, 5, 85, 0 }, { 84, 5, 85, 0 }, { 91, 5, 85, 0 }, { 98, 5, 85, 0 },
 		{ 105, 5, 85, 0 }, { 112, 5, 85, 0 }, { 119, 5, 85, 0 }, { 126, 5, 85, 0 }, { 133, 5, 85, 0 },
