@@ -2,7 +2,8 @@ using UnityEngine;
 
 // The program's start: the behaviour that Unity calls on the scene's main camera. It puts the
 // gameSystem on its object, sets Glb.Wk's globals, steps through GameMode, then runs one game frame
-// per Update and answers the requests the game leaves for it (coroutines, resource unloading, movie).
+// per Update and answers the requests the game leaves for it (coroutines, models and textures to
+// delete, resource unloading, movie).
 public class GameMain : MonoBehaviour {
 
 	// gamPha values of paint_sub: the battle board (btl_main), the field map and the field menu.
@@ -43,6 +44,23 @@ public class GameMain : MonoBehaviour {
 				game_sys.coroutine_pha = game_sys.coroutine_make_flg;
 				game_sys.coroutine_make_flg = 0;
 				StartCoroutine(game_sys.coroutine_map_res_read(game_sys.gameLibWork));
+			}
+			// Models and textures the game marked for deletion (deleteGameObjectRec, deleteTexRec)
+			// go now; their slots are free again.
+			for (int i = 0; i < game_sys.cobj_data_del_flg.Length; i++) {
+				if (game_sys.cobj_data_del_flg[i]) {
+					game_sys.cobj_data_del_flg[i] = false;
+					Object.Destroy(GSYS.cobj_data_obj[i]);
+					GSYS.cobj_data_obj[i] = null;
+					GSYS.gobj3d_tbl[i] = null;
+					GSYS.keep_read_fbx_name[i] = null;
+				}
+			}
+			for (int i = 0; i < game_sys.cobj_tex_del_flg.Length; i++) {
+				if (game_sys.cobj_tex_del_flg[i]) {
+					game_sys.cobj_tex_del_flg[i] = false;
+					game_sys.deleteTexture2(i);
+				}
 			}
 			if (GSYS.res_unload_req_flg != 0) {
 				GSYS.res_unload_req_flg = 0;

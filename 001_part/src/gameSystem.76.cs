@@ -72,7 +72,7 @@ public partial class gameSystem {
 	}
 
 	public void deleteGameObjectRec(int no) {
-		// These only mark the entry; the actual deletion happens elsewhere.
+		// These only mark the entry; GameMain deletes it after the frame.
 		if (GSYS.cobj_data_obj[no] != null) {
 			cobj_data_del_flg[no] = true;
 		}

@@ -1,0 +1,412 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The in-game menu and its screens, and the screens the map-0 people open, played with keys from
+// the first field frame of a new game (the start of examples/Title/field.txt).
+[Collection("engine")]
+public class MenuTests {
+
+	static readonly string[] NewGame = { "200 touch 480 490", "203 release", "260 touch 480 490", "263 release",
+		"440 touch 300 440", "443 release", "470 key Y", "472 key T", "500 print" };
+
+	static gameSystem.GameLib App { get { return GameRun.Game.gameLibWork; } }
+
+	// The text the example would print for the frame just run.
+	static string Screen() {
+		return string.Join("\n", (List<string>)typeof(Program).GetMethod("screen_text", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
+	}
+
+	static void Key(KeyCode k, int frames = 1, int wait = 10) {
+		Input.SetKey(k, true);
+		EngineHost.Run(frames);
+		Input.SetKey(k, false);
+		EngineHost.Run(wait);
+	}
+
+	// The pad's select: Y pressed, T let go.
+	static void Select() {
+		Key(KeyCode.Y, 1, 1);
+		Key(KeyCode.T, 1, 20);
+	}
+
+	// Opens the menu with the Menu key and selects slot n (two rows of five).
+	static void Menu(int n) {
+		Key(KeyCode.Menu, 1, 20);
+		for (int i = 0; i < n % 5; i++) Key(KeyCode.RightArrow);
+		if (n >= 5) Key(KeyCode.DownArrow);
+		Select();
+	}
+
+	static int Hp(int chr) { return (int)GameRun.Call("sint_get", App, App.scr_hensu, 394 + chr * 2); }
+
+	static string Cell() { return App.gchr_x[App.plyIdx] / 60 + "," + App.gchr_y[App.plyIdx] / 60; }
+
+	// A copy of the shipped resources with blank models for the party (cha/cha00..07) and every
+	// monster (mon/mon00..22, mon/boss00..40), which the battle issue ships; removed by Dispose.
+	sealed class Models : IDisposable {
+		readonly string dir = Path.Combine(Path.GetTempPath(), "game-res-" + Guid.NewGuid().ToString("N"));
+		public Models() {
+			Copy(Path.Combine(AppContext.BaseDirectory, "Resources"), dir);
+			Directory.CreateDirectory(Path.Combine(dir, "cha"));
+			Directory.CreateDirectory(Path.Combine(dir, "mon"));
+			for (int i = 0; i < 8; i++) File.WriteAllText(Path.Combine(dir, "cha/cha0" + i + ".prefab"), "Animation\nMeshRenderer\n");
+			for (int i = 0; i < 41; i++) {
+				if (i < 23) File.WriteAllText(Path.Combine(dir, string.Format("mon/mon{0:D2}.prefab", i)), "Animation\nMeshRenderer\n");
+				File.WriteAllText(Path.Combine(dir, string.Format("mon/boss{0:D2}.prefab", i)), "Animation\nMeshRenderer\n");
+			}
+			Environment.SetEnvironmentVariable("UNITY_RESOURCES", dir);
+		}
+		static void Copy(string from, string to) {
+			Directory.CreateDirectory(to);
+			foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)), true);
+			foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
+		}
+		public void Dispose() {
+			Environment.SetEnvironmentVariable("UNITY_RESOURCES", null);
+			Directory.Delete(dir, true);
+		}
+	}
+
+	[Fact]
+	public void A_potion_heals_a_hurt_member_and_is_used_up() {
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			App.scr_flg[590 + 3] = 2;	// two of item 3, a heal of 500
+			GameRun.Call("sint_set", App, App.scr_hensu, 394, 5);
+			Menu(0);
+			Assert.Contains("item 3", Screen());
+			Select();	// into the list
+			Select();	// use item 3
+			Select();	// on member 0
+			Assert.Equal(GameRun.Call("chr_para_get", App, 0, 8), Hp(0));
+			Assert.Equal(1, App.scr_flg[590 + 3]);
+		}
+	}
+
+	[Fact]
+	public void The_warp_item_takes_the_party_to_its_place_on_map_0() {
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			App.scr_flg[590 + 20] = 1;
+			Menu(0);
+			Select();
+			Select();	// the warp map with map 0's one place
+			Select();
+			Assert.Contains("place 0 is the destination?", Screen());
+			Select();	// yes
+			EngineHost.Run(60);
+			Assert.Equal(13, App.gamPha);
+			Assert.Equal("10,12", Cell());
+			Assert.Equal(0, App.scr_flg[590 + 20]);
+		}
+	}
+
+	[Fact(Skip = "needs the map-0 script's event 33 (the escape item): flag 53 set, then a message whose page holds %t()%")]
+	public void The_escape_item_leaves_by_the_map_exit() {
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			App.scr_flg[590 + 21] = 1;
+			Menu(0);
+			Select();
+			Select();
+			Select();	// the one use of the escape item; the script's message
+			Select();
+			EngineHost.Run(60);
+			Assert.Equal("2,11", Cell());
+			Assert.Equal(0, App.scr_flg[590 + 21]);
+		}
+	}
+
+	[Fact(Skip = "needs a party heal skill (skill_data_tbl kind 6) that character 0 starts with, in the battle tables")]
+	public void A_healing_skill_heals_from_the_menu() {
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			GameRun.Call("sint_set", App, App.scr_hensu, 394, 5);
+			int sp = App.scr_hensu[426];
+			Menu(1);
+			Select();	// member 0's skills
+			Select();	// into the list
+			Select();	// the heal
+			Select();	// on member 0
+			Assert.True(Hp(0) > 5);
+			Assert.True(App.scr_hensu[426] < sp);
+		}
+	}
+
+	[Fact]
+	public void Status_shows_the_member_and_equipping_changes_his_attack() {
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			Menu(5);
+			Select();
+			Assert.Contains("Status\nchr 0\nitem 90\nitem 198\nitem 257", Screen());
+			Key(KeyCode.Escape, 1, 20);
+			Key(KeyCode.Escape, 1, 20);
+			Key(KeyCode.Escape, 1, 20);
+			App.scr_flg[590 + 91] = 1;
+			int atk = (int)GameRun.Call("chr_para_get", App, 0, 0);
+			Menu(6);
+			Select();
+			Assert.Contains("Equip", Screen());
+			Select();	// into the weapons: take off, item 91
+			Key(KeyCode.DownArrow);
+			Select();
+			Assert.Equal(91, App.scr_hensu[530]);
+			Assert.Equal(atk + 3, GameRun.Call("chr_para_get", App, 0, 0));
+			Select();
+			Select();	// take off
+			Assert.Equal(-1, App.scr_hensu[530]);
+			Assert.Equal(atk - 5, GameRun.Call("chr_para_get", App, 0, 0));
+		}
+	}
+
+	[Fact]
+	public void Formation_moves_a_member_to_another_row() {
+		using (Models models = new Models())
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			App.scr_hensu[270] = 1;	// member 1 joins at cell 8
+			App.scr_hensu[555] = 8;
+			Menu(7);
+			Assert.Contains("Please select a character to move.", Screen());
+			Select();	// member 0, at cell 0
+			Key(KeyCode.DownArrow);
+			Select();
+			Assert.Equal(3, App.scr_hensu[554]);
+			Assert.Equal(8, App.scr_hensu[555]);
+			Key(KeyCode.Escape, 1, 20);	// leaving frees the models
+			Assert.Null(GSYS.cobj_data_obj[1]);
+		}
+	}
+
+	[Fact]
+	public void Two_jewels_combine_into_a_third_at_the_jewel_person() {
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			App.scr_flg[590 + 264] = 2;
+			App.scr_flg[590 + 265] = 2;
+			// From 3,3 to 10,8, facing the jewel person at 10,7.
+			Key(KeyCode.DownArrow, 20);
+			Key(KeyCode.RightArrow, 28);
+			Key(KeyCode.UpArrow, 6);
+			Select();
+			Assert.Contains("Select 1st jewel to synthesize.", Screen());
+			Select();	// 264
+			Key(KeyCode.RightArrow);
+			Select();	// 265
+			Assert.Contains("item 266", Screen());
+			Select();
+			Select();	// yes
+			Assert.Contains("item 266 was synthesized!", Screen());
+			Assert.Equal(new sbyte[] { 0, 0, 1 }, App.scr_flg.Skip(590 + 264).Take(3));
+		}
+	}
+
+	[Fact]
+	public void The_menu_lists_the_missions_and_one_is_taken_from_its_person() {
+		using (Models models = new Models())
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			App.scr_hensu[21] = 15;	// the story step from which the menu shows missions
+			Menu(3);
+			Key(KeyCode.RightArrow);
+			Key(KeyCode.RightArrow);
+			Select();
+			Assert.Contains("mission 0   0x   Available", Screen());
+			Key(KeyCode.Escape, 1, 20);
+			Key(KeyCode.Escape, 1, 20);
+			Key(KeyCode.Escape, 1, 20);
+			// From 3,3 to 7,10, into the quests person at 8,10.
+			Key(KeyCode.DownArrow, 28);
+			Key(KeyCode.RightArrow, 22);
+			Select();
+			Assert.Contains("monster 30", Screen());
+			Select();
+			Select();	// accept mission 0
+			Assert.Equal(0, App.scr_hensu[98]);
+			Assert.Equal(1, App.scr_flg[991]);
+		}
+	}
+
+	[Fact(Skip = "needs the map-0 script: the quests person ends a finished mission (scr_hensu[99] 99) with %c(M_END=0)% "
+		+ "and makes the missions show in the menu (scr_hensu[21] 15); text after \\G10 on the same page")]
+	public void A_finished_mission_is_ended_at_its_person_and_shows_done() {
+		using (Models models = new Models())
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			Key(KeyCode.DownArrow, 28);
+			Key(KeyCode.RightArrow, 22);
+			Select();
+			Select();
+			Select();	// accept mission 0
+			Select();	// the message's end
+			App.scr_hensu[99] = 99;	// as a battle counts the last monster of the mission
+			Select();
+			Select();
+			Select();
+			Assert.Equal(-1, App.scr_hensu[98]);
+			Assert.Equal(100, App.scr_hensu[255]);	// the reward, in medals
+			Menu(3);
+			Key(KeyCode.RightArrow);
+			Key(KeyCode.RightArrow);
+			Select();
+			Assert.Contains("mission 0   1x   Available", Screen());
+		}
+	}
+
+	[Fact]
+	public void The_encyclopedia_lists_a_monster_met_in_battle() {
+		using (Models models = new Models())
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			GameRun.Call("mon_zukan_set", App, 30, 0);	// as a battle does
+			Menu(9);
+			Key(KeyCode.DownArrow);
+			Key(KeyCode.RightArrow);
+			Key(KeyCode.RightArrow);
+			Select();
+			Assert.Contains("Monster Guide", Screen());
+			GameRun.Tap(790, 25);	// the next heading, twice
+			EngineHost.Run(10);
+			GameRun.Tap(790, 25);
+			EngineHost.Run(10);
+			for (int i = 0; i < 5; i++) Key(KeyCode.DownArrow);
+			Assert.Contains("monster 30", Screen());
+			Key(KeyCode.Escape, 1, 20);	// leaving frees the model
+			Assert.Null(GSYS.cobj_data_obj[8]);
+		}
+	}
+
+	[Fact]
+	public void The_colosseum_takes_the_fee_of_the_cup_entered() {
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			// From 3,3 to 12,8, facing the colosseum person at 12,7.
+			Key(KeyCode.DownArrow, 20);
+			Key(KeyCode.RightArrow, 36);
+			Key(KeyCode.UpArrow, 6);
+			Select();
+			Assert.Contains("Which course will you challenge?", Screen());
+			Select();	// cup 0
+			Select();	// its first level
+			Select();	// yes
+			Assert.Equal(999899, GameRun.Call("sint_get", App, App.scr_hensu, 308));
+			Assert.Equal(new short[] { 0, 0 }, App.scr_hensu.Skip(18).Take(2));
+			Assert.Equal(1, App.scr_flg[137]);
+		}
+	}
+
+	[Fact]
+	public void A_menu_save_is_loaded_from_the_title_with_its_place_gold_and_items() {
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			Key(KeyCode.DownArrow, 8);
+			App.scr_flg[590 + 3] = 2;
+			GameRun.Call("sint_set", App, App.scr_hensu, 308, 1234);
+			Menu(9);
+			Select();	// save
+			Assert.Contains("DATA.1\nNO DATA", Screen());
+			Select();
+			Select();	// yes
+			Assert.Contains("Saved to File 1.", Screen());
+			Select();
+			Key(KeyCode.Escape, 1, 20);
+			App.scr_flg[590 + 3] = 0;
+			GameRun.Call("sint_set", App, App.scr_hensu, 308, 5);
+			Key(KeyCode.RightArrow);
+			Key(KeyCode.RightArrow);
+			Select();	// back to the title
+			Select();
+			EngineHost.Run(60);
+			Assert.Equal(7, App.gamPha);
+			Key(KeyCode.RightArrow);
+			Key(KeyCode.RightArrow);
+			Select();	// Load Game
+			Select();
+			Select();
+			EngineHost.Run(30);
+			Assert.Equal(13, App.gamPha);
+			Assert.Equal("3,5", Cell());
+			Assert.Equal(1234, GameRun.Call("sint_get", App, App.scr_hensu, 308));
+			Assert.Equal(2, App.scr_flg[590 + 3]);
+		}
+	}
+
+	[Fact]
+	public void The_save_button_saves_and_continue_goes_on_where_the_party_last_stopped() {
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			Key(KeyCode.DownArrow, 8);
+			GameRun.Tap(870, 20);	// the field's save button
+			EngineHost.Run(20);
+			Select();	// the cursor shows
+			Select();
+			Select();	// yes
+			Assert.Contains("Saved to File 1.", Screen());
+			Select();
+			Key(KeyCode.Escape, 1, 20);
+			Assert.Equal(0, App.mnuFlg);
+			Key(KeyCode.UpArrow, 8, 20);	// a stop on the field writes the quick save
+			Menu(9);
+			Key(KeyCode.RightArrow);
+			Key(KeyCode.RightArrow);
+			Select();	// back to the title
+			Select();
+			EngineHost.Run(60);
+			Assert.Contains("Continue", Screen());
+			Select();	// Continue
+			EngineHost.Run(30);
+			Assert.Equal(13, App.gamPha);
+			Assert.Equal("3,3", Cell());
+		}
+	}
+
+	[Fact]
+	public void History_options_and_help_show_their_rows() {
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			Menu(9);
+			Key(KeyCode.DownArrow);
+			Select();
+			Assert.Contains("rireki 0", Screen());
+			Key(KeyCode.Escape, 1, 20);
+			Key(KeyCode.RightArrow);
+			Select();
+			Assert.Contains("option 0", Screen());
+			Key(KeyCode.Escape, 1, 20);
+			Key(KeyCode.Escape, 1, 20);
+			Key(KeyCode.Escape, 1, 20);
+			Menu(8);
+			Assert.Contains("help 0   help 1", Screen());
+		}
+	}
+
+	[Fact]
+	public void The_paid_points_menu_stays_shut_behind_the_crack_check() {
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			Menu(4);
+			Assert.Equal(32, App.mnuFlg);	// the main page only
+			Assert.Equal(0, App.kakin_shop_flg);
+		}
+	}
+
+	[Fact]
+	public void The_world_map_shows_map_0s_place_and_back_returns_to_the_field() {
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			App.bk_gamPha = App.gamPha;	// as the field's map input (bit 512) does after its fade
+			App.gamPha = 40;
+			EngineHost.Run(5);
+			Assert.Equal(41, App.gamPha);
+			Assert.Contains("place 0\nLocation", Screen());
+			Key(KeyCode.Escape, 1, 40);
+			Assert.Equal(13, App.gamPha);
+		}
+	}
+}
