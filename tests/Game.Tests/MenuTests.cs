@@ -208,6 +208,22 @@ public class MenuTests {
 	}
 
 	[Fact]
+	public void A_jewel_is_set_into_the_members_hurts_from_the_menu() {
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			App.scr_flg[590 + 264] = 1;
+			Menu(2);
+			Select();	// member 0, with hurts 257
+			Assert.Contains("Set jewels", Screen());
+			Select();	// jewel 264
+			Select();
+			Select();	// at the grid's first cell
+			Assert.Equal(0, App.scr_hensu[1650] >> 6 & 127);
+			Assert.Equal(0, App.scr_flg[590 + 264]);
+		}
+	}
+
+	[Fact]
 	public void The_menu_lists_the_missions_and_one_is_taken_from_its_person() {
 		using (Models models = new Models())
 		using (GameRun run = new GameRun()) {
