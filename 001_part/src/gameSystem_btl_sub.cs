@@ -38,6 +38,128 @@ public partial class gameSystem
 		app.btl_pha = 28;
 	}
 
+	/// <summary>
+	/// The battle's part of cock_wrt: in a battle, 2 asks for the party's status row (the bottom
+	/// of the screen) and 2048 for the result window, which replaces the command buttons. Returns
+	/// the bits drawn.
+	/// </summary>
+	int btl_cock_wrt(gameSystem.GameLib app, int bak_draw)
+	{
+		if (!GSYS.game_btl_flg) return 0;
+		if ((bak_draw & 2) != 0) {
+			ply_stat_one_draw_sub(app, -screen_ofx + scr_size_win_ofs_tbl[screen_type, 0], 547, 1);
+		}
+		if ((bak_draw & 2048) != 0) {
+			btl_result_draw(app);
+		}
+		return bak_draw & (2 | 2048);
+	}
+
+	/// <summary>
+	/// The result window (cptDrw 2048, battle phase 19): what is left to pay of the experience,
+	/// gold and skill points, each member's level with its level-ups, the skills learned
+	/// (result_phase 4) and the items found (result_phase 2). A tap anywhere is the confirm key.
+	/// It also plays the result's animations: a pending level of lvup_cnt is taken into the
+	/// member's data when its lvup_ani has run out; a learned skill slides in (lvup_ani row 0 up
+	/// to 8) and waits for the confirm; the item window opens in 4 frames (btlaniTime).
+	/// </summary>
+	void btl_result_draw(gameSystem.GameLib app)
+	{
+		int i, k, chr, y;
+		string s;
+		lvup_ani_ctrl(app);
+		if ((app.result_phase & 2) != 0 && app.btlaniTime < 4) {
+			app.btlaniTime++;
+		}
+		window_draw(app, 80, 40, 800, 140 + app.btl_ply_max * 56, 8);
+		setFont(0, KEY_DIR_14);
+		__setColor(app, 16777215);
+		if (japan) {
+			s = string.Format("経験値 {0}   ゴールド {1}   スキルポイント {2}", app.btl_get_exp + app.btl_get_exp_bonus, app.btl_get_gold + app.btl_get_gold_bonus, app.btl_get_skill_point + app.btl_get_skill_point_bonus);
+		} else {
+			s = string.Format("Exp {0}   Gold {1}   SP {2}", app.btl_get_exp + app.btl_get_exp_bonus, app.btl_get_gold + app.btl_get_gold_bonus, app.btl_get_skill_point + app.btl_get_skill_point_bonus);
+		}
+		drawStringCenter(s, 480, 70);
+		for (i = 0; i < app.btl_ply_max; i++) {
+			chr = app.scr_hensu[269 + i];
+			y = 130 + i * 56;
+			__setColor(app, 16777215);
+			_drawString(get_chr_name(app, chr), 120, y);
+			_drawString(string.Format("Lv {0}", app.scr_hensu[770 + chr] + 1), 360, y);
+			__setColor(app, 16776960);
+			if (app.result_phase == 4) {
+				if (app.lvup_ani[0][i] == 8 && app.get_skill_tbl_idx[i] < now_get_skill_max(app, i)) {
+					k = app.btl_get_skill[i][app.get_skill_tbl_idx[i]] - 1;
+					_drawString(japan ? skill_name_tbl[k] + "を覚えた！" : "Learned " + e_skill_name_tbl[k] + "!", 480, y);
+				}
+			} else {
+				for (k = 0; k < 4; k++) {
+					if (app.lvup_ani[k][i] > 0) {
+						_drawString(japan ? "レベルアップ！" : "Level up!", 480 + k * 40, y);
+						break;
+					}
+				}
+			}
+		}
+		if ((app.result_phase & 2) != 0 && app.btlaniTime >= 4) {
+			y = 190 + app.btl_ply_max * 56;
+			window_draw(app, 240, y, 480, 20 + get_item_draw_height(app) * 34, 8);
+			__setColor(app, 16777215);
+			drawStringCenter(japan ? "手に入れたアイテム" : "Items found", 480, y + 10);
+			y += 44;
+			for (i = 0; i < app.get_item_cnt; i++) {
+				for (k = 0; k < i && app.getItem[k] != app.getItem[i]; k++) ;
+				if (k < i) continue;
+				int cnt = 0;
+				for (k = i; k < app.get_item_cnt; k++) {
+					if (app.getItem[k] == app.getItem[i]) cnt++;
+				}
+				drawStringCenter(string.Format("{0} x{1}", japan ? item_nam_tbl[app.getItem[i]] : e_item_nam_tbl[app.getItem[i]], cnt), 480, y);
+				y += 34;
+			}
+		}
+		sys_key_req(KEY_DIR_0, -screen_ofx, 0, screen_width, 640, 1, 2);
+	}
+
+	/// <summary>
+	/// One frame of the level-up animations of the result. lvup_cnt holds the levels won and not
+	/// yet taken: row 0 the character's level while the experience is paid (result_phase 0), then,
+	/// with the skill points (result_phase 1), rows 0..3 the levels of the attributes of the
+	/// member's four slots (scr_hensu[864 + chr * 4 + row]). A level is taken when the row's
+	/// lvup_ani has run out: the level is written (scr_hensu[770 + chr], its stats by lvup_dat_set;
+	/// an attribute's at 896 + chr + attribute * 8, with the skills it teaches) and lvup_ani runs
+	/// again. In result_phase 4 row 0 shows the member's next learned skill instead.
+	/// </summary>
+	void lvup_ani_ctrl(gameSystem.GameLib app)
+	{
+		int i, k, chr, zoku;
+		for (i = 0; i < app.btl_ply_max; i++) {
+			chr = app.scr_hensu[269 + i];
+			if (app.result_phase == 4) {
+				if (app.get_skill_tbl_idx[i] < now_get_skill_max(app, i) && app.lvup_ani[0][i] < 8) {
+					app.lvup_ani[0][i]++;
+				}
+				continue;
+			}
+			for (k = 0; k < 4; k++) {
+				if (app.lvup_ani[k][i] > 0) {
+					app.lvup_ani[k][i]--;
+				} else if (app.lvup_cnt[k][i] > 0) {
+					app.lvup_cnt[k][i]--;
+					app.lvup_ani[k][i] = 20;
+					if ((app.result_phase & 1) == 0) {
+						app.scr_hensu[770 + chr]++;
+						lvup_dat_set(app, chr, 1);
+					} else {
+						zoku = app.scr_hensu[864 + chr * 4 + k];
+						app.scr_hensu[896 + chr + zoku * 8]++;
+						magic_master_chk(app, i, zoku);
+					}
+				}
+			}
+		}
+	}
+
 	// 陣形: cells are row * 3 + column of the 3 x 3 grid, one per party slot; formation 0 is free.
 	static readonly short[][] jinkei_pos_tbl = {
 		new short[] { 0, 1, 2, 3, 4 },

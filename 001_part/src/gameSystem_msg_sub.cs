@@ -92,11 +92,11 @@ public partial class gameSystem
 
 	/// <summary>
 	/// Redraws the field cockpit parts requested in bak_draw and returns the bits handled:
-	/// 1 the map, 0x200 the bust-up window.
+	/// 1 the map, 0x200 the bust-up window, and the battle's (btl_cock_wrt).
 	/// </summary>
 	int cock_wrt(gameSystem.GameLib app, int bak_draw)
 	{
-		int chg = 0;
+		int chg = btl_cock_wrt(app, bak_draw);
 		if ((bak_draw & 1) != 0) {
 			app.map_rewrite_flg = 1;
 			chg |= 1;

@@ -2,10 +2,10 @@ using System.Linq;
 
 public partial class gameSystem
 {
-	// Save blocks of the jewel system for party members 0..4 in scr_hensu: the 5 x 5 hurts grid
-	// (25 cells each, from 1820) and the KEY_DIR_0 jewel slots (from 1650, 32 apart).
-	private readonly int[] hurts_idx_tbl = { 1820, 1845, 1870, 1895, 1920 };
-	private readonly int[] jewel_equ_idx_tbl = { 1650, 1682, 1714, 1746, 1778 };
+	// Save blocks of the jewel system for characters 0..7 in scr_hensu: the KEY_DIR_0 jewel slots
+	// (from 1650, 12 apart) and the 5 x 5 hurts grid (25 cells each, from 1746).
+	private readonly int[] hurts_idx_tbl = { 1746, 1771, 1796, 1821, 1846, 1871, 1896, 1921 };
+	private readonly int[] jewel_equ_idx_tbl = { 1650, 1662, 1674, 1686, 1698, 1710, 1722, 1734 };
 
 	// Hurts types 0..4: grid width and height, and the 5 x 5 mask (0 open, 1 closed) that opens
 	// the top-left width x height cells.

@@ -3,9 +3,12 @@ using System;
 public partial class gameSystem
 {
 	// Skill data by skill number (304 skills; monster skill numbers from 0x130 up are cut to 0).
-	// Columns: 0 SP cost, 1 flags / heal floor, 2 kind, 3 target range, 4 position shift + 10,
-	// 5 wait + 10, 6 level needed, 7 power percent, 8 and 9 effect kinds, 10 hit effect,
-	// 11 effect value (-1 none), 12 sub kind, 13 raise.
+	// Columns: 0 SP cost, 1 flags, 2 kind (below 6 a strike, 6 a heal of the own side, 7 a
+	// support of the own side, 8 and up not for enemies), 3 target range (0 one target),
+	// 4 position shift + 10, 5 wait + 10, 6 level needed, 7 power percent (a heal: percent of
+	// magic), 8 and 9 added effects (-1 none), 10 hit effect (efe/efNNN), 11 effect value or heal
+	// cap (-1 none), 12 sub kind, 13 raise (a heal: its floor).
+	// The monster skills: 300 a strike, 301 a heal, 302 a stronger strike.
 	private short[][] skill_data_tbl = skill_data_rows3(304);
 
 	private static short[][] skill_data_rows3(int count)
@@ -13,8 +16,11 @@ public partial class gameSystem
 		short[][] ret = new short[count][];
 		for (int i = 0; i < count; i++) {
 			// Cost and level climb through each block of 13, so a group learns one skill at a time.
-			ret[i] = new short[] { (short)(2 + i % 13), 0, 0, 0, 10, 10, (short)(1 + i % 13 * 3), 100, 0, 0, 0, -1, 0, 0 };
+			ret[i] = new short[] { (short)(2 + i % 13), 0, 0, 0, 10, 10, (short)(1 + i % 13 * 3), 120, -1, -1, 2, -1, 0, 0 };
 		}
+		ret[300] = new short[] { 2, 0, 0, 0, 10, 10, 1, 130, -1, -1, 2, -1, 0, 0 };
+		ret[301] = new short[] { 4, 0, 6, 0, 10, 10, 1, 150, -1, -1, 3, -1, 0, 10 };
+		ret[302] = new short[] { 5, 0, 3, 0, 10, 10, 1, 160, -1, -1, 2, -1, 0, 0 };
 		return ret;
 	}
 

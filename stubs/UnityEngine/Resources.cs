@@ -198,10 +198,18 @@ namespace UnityEngine
 			case ".prefab":
 			case ".fbx":
 				// A placeholder model: each line of the file names a component it carries, an
-				// engine type or a behaviour of the game.
+				// engine type or a behaviour of the game; "Animation NAME" also gives the model
+				// its default clip NAME.
 				GameObject obj = new GameObject(name, true);
 				foreach (string line in File.ReadAllLines(file)) {
-					if (line.Trim().Length > 0) obj.AddComponent(component_type(line.Trim()));
+					string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+					if (words.Length == 0) continue;
+					Component c = obj.AddComponent(component_type(words[0]));
+					if (words.Length > 1 && c is Animation) {
+						AnimationClip clip = new AnimationClip();
+						clip.name = words[1];
+						((Animation)c).clip = clip;
+					}
 				}
 				return obj;
 			case ".wav":
