@@ -2938,6 +2938,7 @@ public partial class gameSystem {
 						{
 							app.semi_auto_flg = false;
 							sel_ctrl_init(app, 1, app.selBtlBk, 6);
+							btl_msg_log_set(app, japan ? "この戦闘からは逃げられない！" : "There is no escape from this battle!", string.Empty, KEY_DIR_18);
 							break;
 						}
 

@@ -1,41 +1,68 @@
 public partial class gameSystem
 {
-	int btl_wait_jyoken_typ = 0;		// condition the scripted battle wait at scr_btl_wait_idx waits for
+	// Condition of each scripted battle wait (scr_btl_wait_* slots 0..3): 1 the start of a turn,
+	// 9 time up.
+	int[] btl_wait_jyoken_typ = new int[4];
 
 	/// <summary>
-	/// 1 when the scripted wait is set for condition typ (1 turn start, 9 time up); the script
-	/// then resumes at the wait's label and the wait is used up.
+	/// Scripted battle events (btl_main phase 29): 1 when an armed wait of condition typ has come:
+	/// at the start of a turn of battle slot scr_btl_wait_chr (99 any) its count scr_btl_wait_dat
+	/// goes up, and when it reaches scr_btl_wait the wait is used up and its message
+	/// scr_btl_wait_label goes to btl_eve_jmp_label, for phase 55 to show. The script arms the
+	/// waits with %c(SLWAIT=typ,chr,count,label)%.
 	/// </summary>
 	int btl_wait_jyoken_chk(gameSystem.GameLib app, int typ)
 	{
-		if (app.scr_btl_wait_idx == -1 || btl_wait_jyoken_typ != typ) return 0;
-		app.btl_eve_jmp_label = app.scr_btl_wait_idx;
-		btl_wait_jyoken_reset(app);
-		return 1;
+		if (app.scr_btl_wait_idx == -1) return 0;
+		for (int i = 0; i < 4; i++) {
+			if (app.scr_btl_wait_label[i] < 0 || btl_wait_jyoken_typ[i] != typ) continue;
+			if (app.scr_btl_wait_chr[i] != 99 && app.scr_btl_wait_chr[i] != app.btl_act_que_tbl[0]) continue;
+			if (++app.scr_btl_wait_dat[i] < app.scr_btl_wait[i]) continue;
+			app.btl_eve_jmp_label = app.scr_btl_wait_label[i];
+			app.scr_btl_wait_label[i] = -1;
+			app.scr_btl_wait_idx = -1;
+			for (int j = 0; j < 4; j++) {
+				if (app.scr_btl_wait_label[j] >= 0) app.scr_btl_wait_idx = (short)j;
+			}
+			return 1;
+		}
+		return 0;
 	}
 
 	void btl_wait_jyoken_reset(gameSystem.GameLib app)
 	{
 		app.scr_btl_wait_idx = -1;
-		btl_wait_jyoken_typ = 0;
+		for (int i = 0; i < 4; i++) {
+			app.scr_btl_wait_label[i] = -1;
+			btl_wait_jyoken_typ[i] = 0;
+		}
 	}
 
-	// 連戦ワーク初期化
+	// 連戦ワーク初期化: no event message, target or deferred death; at the end of a battle the
+	// waits it did not use go too.
 	void btl_eve_work_init(gameSystem.GameLib app)
 	{
 		app.btl_eve_jmp_label = -1;
 		app.btl_eve_target = -1;
+		app.btl_dth_chr = -1;
+		btl_wait_jyoken_reset(app);
 	}
 
 	/// <summary>
-	/// The party runs: the battle ends through phase 28, which fades out to the escape exit.
+	/// The party runs (command slot 6, phase 12; only offered while btl_esc_flg allows it): the
+	/// message shows, and the battle leaves through the escape exit, the actor's flag 8: phase 16
+	/// fades out once the message has gone and phase 17 ends the battle (phase 47) with nothing won.
 	/// </summary>
 	void btl_escape_set(gameSystem.GameLib app)
 	{
-		app.btl_esc_flg = true;
-		app.btl_end_flg = true;
-		app.btlaniTime = 0;
-		app.btl_pha = 28;
+		btl_msg_log_clear(app);
+		if (japan) {
+			btl_msg_log_set(app, "うまく逃げ切れた！", string.Empty, KEY_DIR_18);
+		} else {
+			btl_msg_log_set(app, "The party got away!", string.Empty, KEY_DIR_18);
+		}
+		app.btl_chr_flg[app.btl_act_que_tbl[0]] |= 8;
+		app.btl_pha = 16;
 	}
 
 	/// <summary>
@@ -95,7 +122,11 @@ public partial class gameSystem
 			} else {
 				for (k = 0; k < 4; k++) {
 					if (app.lvup_ani[k][i] > 0) {
-						_drawString(japan ? "レベルアップ！" : "Level up!", 480 + k * 40, y);
+						if ((app.result_phase & 1) != 0) {
+							_drawString(japan ? "スキルレベルアップ！" : "Skill level up!", 480, y);
+						} else {
+							_drawString(japan ? "レベルアップ！" : "Level up!", 480, y);
+						}
 						break;
 					}
 				}

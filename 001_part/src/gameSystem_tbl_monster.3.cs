@@ -29,7 +29,7 @@ public partial class gameSystem
 	// Encounter groups (scr_hensu[317]). Rows below 120 are random: four candidates rolled
 	// 40/26/24/10 percent, the count range (min, max), the capped companion (-1 none) and its cap.
 	// Rows from 120 are fixed groups of up to six monsters. Group 0 is map 0's encounter area,
-	// 120 the boss, 121 the event battle.
+	// 121 the boss, 122 the event battle (120 is special: under scr_flg[KEY_DIR_17] its rates are overridden).
 	private short[][] monster_group_tbl = monster_group_rows3();
 
 	private static short[][] monster_group_rows3()
@@ -41,8 +41,8 @@ public partial class gameSystem
 		for (int i = 120; i < 160; i++) {
 			ret[i] = new short[] { 30 };
 		}
-		ret[120] = new short[] { 0 };
-		ret[121] = new short[] { 32 };
+		ret[121] = new short[] { 0 };
+		ret[122] = new short[] { 32 };
 		return ret;
 	}
 
