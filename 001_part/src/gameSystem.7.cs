@@ -453,14 +453,15 @@ public partial class gameSystem {
    int map_num , int map_pal ) {
     int pal_id;
     game_q_save_wait = 3;
-    // Slot 30 is freed before it is reloaded. A negative map_pal selects KEY_ALL_WORK_IDX as the
-    // palette.
-    Iimage_free( 30 ) ;
+    // The tile sheet's slot is freed before it is reloaded. A negative map_pal selects
+    // KEY_ALL_WORK_IDX as the palette. The sheet and the overlay live in slots KEY_DIR_30 and
+    // KEY_DIR_17, which the map drawing reads and a battle's images (btl_chr_img_init) leave alone.
+    Iimage_free( KEY_DIR_30 ) ;
     pal_id = KEY_ALL_WORK_IDX;
     if ( map_pal >= 0 ) {
       pal_id = 0 + map_pal;
     }
-    image_ptn_set_name_png( app , "set1" , 30 , null , -1 , 9999 + map_num , pal_id);
+    image_ptn_set_name_png( app , "set1" , KEY_DIR_30 , null , -1 , 9999 + map_num , pal_id);
     app.trwWlk[0] = app.trwWlk[1] = -1;
     // trwTbl is indexed from map 1. Map 0 keeps -1 in both trwWlk entries and loads no ex pattern.
     if ( map_num > 0 ) {
@@ -474,7 +475,7 @@ public partial class gameSystem {
       if ( map_pal >= 0 ) {
         pal_id = 0 + map_pal;
       }
-      image_ptn_set_name_png( app , "set1" , 17 , map_ex_ptn , 1417, 9999 + map_num - 1, pal_id );
+      image_ptn_set_name_png( app , "set1" , KEY_DIR_17 , map_ex_ptn , 1417, 9999 + map_num - 1, pal_id );
     }
   }
   void scroll_map( gameSystem.GameLib app , int xpos , int ypos ) {

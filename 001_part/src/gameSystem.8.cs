@@ -57,7 +57,7 @@ public partial class gameSystem {
 		png_idx = map_png_tbl[app.scr_hensu[299]][0];
 		// The low 15 bits keep the texture id. The top bit is set only for the spr_req_font_set
 		// call.
-		shared_data.map_write_texture = (shared_data.all_img[30] & 32767);
+		shared_data.map_write_texture = (shared_data.all_img[KEY_DIR_30] & 32767);
 		spr_req_font_set(shared_data.map_write_texture | 0x8000);
 		// The 0.5 offset holds only for these tile draws and is reset to 0 after tex_req_end.
 		set_tex_pofs(0.5f);
@@ -190,7 +190,7 @@ public partial class gameSystem {
 
 		int tablenum;
 
-		shared_data.map_write_texture = shared_data.all_img[17] & 32767;
+		shared_data.map_write_texture = shared_data.all_img[KEY_DIR_17] & 32767;
 		spr_req_font_set(shared_data.map_write_texture | 0x8000);
 		set_tex_pofs(0.5f);
 		tex_req_start(shared_data.map_write_texture);
