@@ -16,7 +16,7 @@ public partial class gameSystem
 		short[][] ret = new short[count][];
 		for (int i = 0; i < count; i++) {
 			// Cost and level climb through each block of 13, so a group learns one skill at a time.
-			ret[i] = new short[] { (short)(2 + i % 13), 0, 0, 0, 10, 10, (short)(1 + i % 13 * 3), 120, -1, -1, 2, -1, 0, 0 };
+			ret[i] = new short[] { (short)(2 + i % 13), 0, 0, 0, 10, 10, (short)(1 + i % 13 * 3), 100, -1, -1, 2, -1, 0, 0 };
 		}
 		ret[300] = new short[] { 2, 0, 0, 0, 10, 10, 1, 130, -1, -1, 2, -1, 0, 0 };
 		ret[301] = new short[] { 4, 0, 6, 0, 10, 10, 1, 150, -1, -1, 3, -1, 0, 10 };

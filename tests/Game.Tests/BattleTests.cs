@@ -110,6 +110,14 @@ public class BattleTests {
 			Assert.DoesNotContain("Exp", seen);
 			Assert.Equal(999999, Gold(app));
 			Assert.Equal(10, app.scr_hensu[778]);
+
+			// The boss can't be escaped: its escape button is not there, and the repeat button
+			// (slot 5), which now holds the escape, says so and gives the command back.
+			app = Start(run, 121, true);
+			app.scr_hensu[984] = 6;
+			seen = Play(app, () => 5, () => false, 300);
+			Assert.Contains("There is no escape from this battle!", seen);
+			Assert.Equal(34, app.gamPha);
 		}
 	}
 
@@ -119,6 +127,7 @@ public class BattleTests {
 			gameSystem.GameLib app = Start(run, 121, true);
 			app.scr_hensu[394] = 1;
 			Play(app, () => 3, () => app.gamPha == 39 && app.q_active == 1, 2000);
+			Assert.Equal(3, app.keep_bgm_no);	// the boss track
 			Assert.Contains("Retry | Return to title", Screen());
 
 			// Retry: a tap moves the cursor, a second one chooses; the battle is built again
