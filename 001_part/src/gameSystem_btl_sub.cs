@@ -67,19 +67,17 @@ public partial class gameSystem
 
 	/// <summary>
 	/// The battle's part of cock_wrt: in a battle, 2 asks for the party's status row (the bottom
-	/// of the screen) and 2048 for the result window, which replaces the command buttons. Returns
-	/// the bits drawn.
+	/// of the screen) and 2048 for the result window, which replaces the command buttons.
 	/// </summary>
-	int btl_cock_wrt(gameSystem.GameLib app, int bak_draw)
+	void btl_cock_wrt(gameSystem.GameLib app, int bak_draw)
 	{
-		if (!GSYS.game_btl_flg) return 0;
+		if (!GSYS.game_btl_flg) return;
 		if ((bak_draw & 2) != 0) {
 			ply_stat_one_draw_sub(app, -screen_ofx + scr_size_win_ofs_tbl[screen_type, 0], 547, 1);
 		}
 		if ((bak_draw & 2048) != 0) {
 			btl_result_draw(app);
 		}
-		return bak_draw & (2 | 2048);
 	}
 
 	/// <summary>

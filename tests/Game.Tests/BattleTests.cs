@@ -193,6 +193,9 @@ public class BattleTests {
 			app.scr_data[msg.Length] = -1;
 			app.scr_data[msg.Length + 1] = -4;
 			app.scr_msg_idx = 0;
+			GameRun.Call("scr_msg_clr", app);	// as op 16 opens the battle's message
+			app.msg_if_jyoken = -1;
+			app.scr_idx = msg.Length + 3;	// the script goes on after the battle's message: op 0s
 			((int[])typeof(gameSystem).GetField("btl_wait_jyoken_typ", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRun.Game))[0] = 1;
 			app.scr_btl_wait_chr[0] = 99;
 			app.scr_btl_wait[0] = 2;
@@ -202,9 +205,15 @@ public class BattleTests {
 			Assert.Equal(56, app.gamPha);
 			Assert.Equal(-1, app.scr_btl_wait_label[0]);
 
-			// The page waits for the select key; \G7 then gives the battle back, nobody hurt by it.
+			// The select key shows the whole page, and again goes on: \G7 gives the battle back,
+			// nobody hurt by it.
 			int hp = app.btl_chr_hp[0];
-			EngineHost.Run(20);
+			for (int i = 0; i < 6 && !Screen().Contains("Watch out!"); i++) {
+				Key(KeyCode.Y);
+				Key(KeyCode.T);
+				EngineHost.Run(3);
+			}
+			Assert.Contains("Watch out!", Screen());
 			Assert.Equal(56, app.gamPha);
 			Select(app);
 			Assert.Equal(34, app.gamPha);
