@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -45,32 +44,6 @@ public class MenuTests {
 	static int Hp(int chr) { return (int)GameRun.Call("sint_get", App, App.scr_hensu, 394 + chr * 2); }
 
 	static string Cell() { return App.gchr_x[App.plyIdx] / 60 + "," + App.gchr_y[App.plyIdx] / 60; }
-
-	// A copy of the shipped resources with blank models for the party (cha/cha00..07) and every
-	// monster (mon/mon00..22, mon/boss00..40), which the battle issue ships; removed by Dispose.
-	sealed class Models : IDisposable {
-		readonly string dir = Path.Combine(Path.GetTempPath(), "game-res-" + Guid.NewGuid().ToString("N"));
-		public Models() {
-			Copy(Path.Combine(AppContext.BaseDirectory, "Resources"), dir);
-			Directory.CreateDirectory(Path.Combine(dir, "cha"));
-			Directory.CreateDirectory(Path.Combine(dir, "mon"));
-			for (int i = 0; i < 8; i++) File.WriteAllText(Path.Combine(dir, "cha/cha0" + i + ".prefab"), "Animation\nMeshRenderer\n");
-			for (int i = 0; i < 41; i++) {
-				if (i < 23) File.WriteAllText(Path.Combine(dir, string.Format("mon/mon{0:D2}.prefab", i)), "Animation\nMeshRenderer\n");
-				File.WriteAllText(Path.Combine(dir, string.Format("mon/boss{0:D2}.prefab", i)), "Animation\nMeshRenderer\n");
-			}
-			Environment.SetEnvironmentVariable("UNITY_RESOURCES", dir);
-		}
-		static void Copy(string from, string to) {
-			Directory.CreateDirectory(to);
-			foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)), true);
-			foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
-		}
-		public void Dispose() {
-			Environment.SetEnvironmentVariable("UNITY_RESOURCES", null);
-			Directory.Delete(dir, true);
-		}
-	}
 
 	[Fact]
 	public void A_potion_heals_a_hurt_member_and_is_used_up() {
@@ -167,7 +140,6 @@ public class MenuTests {
 
 	[Fact]
 	public void Formation_moves_a_member_to_another_row() {
-		using (Models models = new Models())
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
 			App.scr_hensu[270] = 1;	// member 1 joins at cell 8
@@ -225,7 +197,6 @@ public class MenuTests {
 
 	[Fact]
 	public void The_menu_lists_the_missions_and_one_is_taken_from_its_person() {
-		using (Models models = new Models())
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
 			App.scr_hensu[21] = 15;	// the story step from which the menu shows missions
@@ -252,7 +223,6 @@ public class MenuTests {
 	[Fact(Skip = "needs the map-0 script: the quests person ends a finished mission (scr_hensu[99] 99) with %c(M_END=0)% "
 		+ "and makes the missions show in the menu (scr_hensu[21] 15); text after \\G10 on the same page")]
 	public void A_finished_mission_is_ended_at_its_person_and_shows_done() {
-		using (Models models = new Models())
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
 			Key(KeyCode.DownArrow, 28);
@@ -277,7 +247,6 @@ public class MenuTests {
 
 	[Fact]
 	public void The_encyclopedia_lists_a_monster_met_in_battle() {
-		using (Models models = new Models())
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
 			GameRun.Call("mon_zukan_set", App, 30, 0);	// as a battle does
