@@ -8,7 +8,8 @@ public partial class gameSystem
 	// 4 position shift + 10, 5 wait + 10, 6 level needed, 7 power percent (a heal: percent of
 	// magic), 8 and 9 added effects (-1 none), 10 hit effect (efe/efNNN), 11 effect value or heal
 	// cap (-1 none), 12 sub kind, 13 raise (a heal: its floor).
-	// The monster skills: 300 a strike, 301 a heal, 302 a stronger strike.
+	// Skill 0 (character 0's first) heals one member; the monster skills: 300 a strike, 301 a
+	// heal, 302 a stronger strike.
 	private short[][] skill_data_tbl = skill_data_rows3(304);
 
 	private static short[][] skill_data_rows3(int count)
@@ -18,6 +19,7 @@ public partial class gameSystem
 			// Cost and level climb through each block of 13, so a group learns one skill at a time.
 			ret[i] = new short[] { (short)(2 + i % 13), 0, 0, 0, 10, 10, (short)(1 + i % 13 * 3), 100, -1, -1, 2, -1, 0, 0 };
 		}
+		ret[0] = new short[] { 2, 0, 6, 0, 10, 10, 1, 150, -1, -1, 3, -1, 0, 10 };
 		ret[300] = new short[] { 2, 0, 0, 0, 10, 10, 1, 130, -1, -1, 2, -1, 0, 0 };
 		ret[301] = new short[] { 4, 0, 6, 0, 10, 10, 1, 150, -1, -1, 3, -1, 0, 10 };
 		ret[302] = new short[] { 5, 0, 3, 0, 10, 10, 1, 160, -1, -1, 2, -1, 0, 0 };

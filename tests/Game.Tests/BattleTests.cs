@@ -145,11 +145,17 @@ public class BattleTests {
 		}
 	}
 
-	// Steps to the party's next command (phase 2 on character 0's turn).
-	static void Turn(gameSystem.GameLib app) {
+	// Steps to the party's next command (phase 2 on character 0's turn); gives the highest HP
+	// character 0 had on the way.
+	static int Turn(gameSystem.GameLib app) {
+		int hp = app.btl_chr_hp[0];
 		EngineHost.Step();
-		for (int f = 0; f < 1500 && !(app.btl_pha == 2 && app.btl_act_que_tbl[0] == 0 && (app.btl_chr_flg[0] & 4) == 0 && !app.btl_start_mov); f++) EngineHost.Step();
+		for (int f = 0; f < 1500 && !(app.btl_pha == 2 && app.btl_act_que_tbl[0] == 0 && (app.btl_chr_flg[0] & 4) == 0 && !app.btl_start_mov); f++) {
+			EngineHost.Step();
+			hp = Math.Max(hp, app.btl_chr_hp[0]);
+		}
 		EngineHost.Run(10);
+		return hp;
 	}
 
 	[Fact]
@@ -161,12 +167,12 @@ public class BattleTests {
 			GameRun.Tap(22 + 166 * 2, 475);
 			Assert.Equal(9, app.btl_pha);	// the skill list: the group row, then its skills
 			Select(app);
+			app.btl_chr_hp[0] = 30;
 			Select(app);
-			Assert.Equal(7, app.btl_pha);	// skill 0 strikes: the enemy choice
+			Assert.Equal(6, app.btl_pha);	// skill 0 heals: the party choice
 			Select(app);
-			Turn(app);
+			Assert.True(Turn(app) > 30);	// healed
 			Assert.Equal(8, app.btl_chr_sp[0]);	// its 2 SP
-			Assert.True(app.btl_chr_hp[1] < 45);
 
 			GameRun.Tap(22 + 166 * 4, 475);
 			Assert.Equal(8, app.btl_pha);	// the item list

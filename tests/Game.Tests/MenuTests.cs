@@ -95,7 +95,7 @@ public class MenuTests {
 		}
 	}
 
-	[Fact(Skip = "needs a party heal skill (skill_data_tbl kind 6) that character 0 starts with, in the battle tables")]
+	[Fact]
 	public void A_healing_skill_heals_from_the_menu() {
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
