@@ -418,11 +418,12 @@ public partial class gameSystem
 
 	/// <summary>
 	/// Draws the screens requested in bak_draw (cptDrw, with the open menu's mnuFlg bits). 1 asks
-	/// for the map, 4 the battle's item (phase 8) or skill list, 0x200 the bust-ups, 8 the message
-	/// window and text, 0x400 the speaker's name, 32 the menu, 16 its open page (the menu stack's
-	/// draw step), 0x4000000 the paid shop, and 65536, 131072, 262144 and 0x20000000 the name entry,
-	/// jewel synthesis, arena and quest screens that messages open (\G); those draw over the
-	/// message. Every screen is drawn again each frame, so all of bak_draw is done.
+	/// for the map, 4 the battle's item (phase 8) or skill list, 2 and 2048 the battle's party
+	/// status row and result window (btl_cock_wrt), 0x200 the bust-ups, 8 the message window and
+	/// text, 0x400 the speaker's name, 32 the menu, 16 its open page (the menu stack's draw step),
+	/// 0x4000000 the paid shop, and 65536, 131072, 262144 and 0x20000000 the name entry, jewel
+	/// synthesis, arena and quest screens that messages open (\G); those draw over the message.
+	/// Every screen is drawn again each frame, so all of bak_draw is done.
 	/// </summary>
 	int cock_wrt(gameSystem.GameLib app, int bak_draw)
 	{
@@ -436,6 +437,7 @@ public partial class gameSystem
 				menu_skill_draw(app);
 			}
 		}
+		btl_cock_wrt(app, bak_draw);
 		if ((bak_draw & 0x200) != 0) {
 			for (int i = 0; i < app.bupNum.Length; i++) {
 				int chr = app.bupNum[i] - 1;
