@@ -104,12 +104,26 @@ public class EventTests {
 	}
 
 	[Fact]
-	public void The_jewel_and_colosseum_people_open_their_screens() {
+	public void The_jewel_colosseum_and_quests_people_open_their_screens() {
 		using (GameRun run = new GameRun()) {
-			string[] frames = run.Run(Events(2460));
+			string[] frames = run.Run(Events(2800));
 			Assert.Contains("Jewel synthesis", At(frames, 2310));
 			Assert.Contains("Battle Arena", At(frames, 2420));
 			Assert.Contains("Come again.", At(frames, 2460));
+			Assert.Contains("Available", At(frames, 2760));
+			Assert.Contains("Good luck.", At(frames, 2800));
+		}
+	}
+
+	// The event battle person at 10,1 (the example's end), and the boss at 12,1.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void The_battle_people_open_their_battles(bool boss) {
+		using (GameRun run = new GameRun()) {
+			string[] frames = run.Run(boss ? Events(2812).Concat(new[] { "2820 key RightArrow 12", "2840 key UpArrow 36",
+				"2880 key RightArrow 4", "2890 key UpArrow 2", "2900 key Y", "2902 key T", "2940 print" }).ToArray() : Events(2940));
+			Assert.StartsWith("2940  gamPha 34:", frames.Last());
 		}
 	}
 }

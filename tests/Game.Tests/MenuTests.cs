@@ -220,8 +220,7 @@ public class MenuTests {
 		}
 	}
 
-	[Fact(Skip = "needs the map-0 script: the quests person ends a finished mission (scr_hensu[99] 99) with %c(M_END=0)% "
-		+ "and makes the missions show in the menu (scr_hensu[21] 15); text after \\G10 on the same page")]
+	[Fact]
 	public void A_finished_mission_is_ended_at_its_person_and_shows_done() {
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
