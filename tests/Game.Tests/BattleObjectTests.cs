@@ -60,6 +60,8 @@ public class BattleObjectTests {
 			using (GameRun run = new GameRun()) {
 				run.Run("30 print");
 				gameSystem.GameLib app = GameRun.Game.gameLibWork;
+				// GSYS's slots are statics: an earlier test's party may still be in them.
+				Array.Clear(GSYS.cobj_data_obj, 0, GSYS.cobj_data_obj.Length);
 				for (int i = 0; i < 6; i++) app.scr_hensu[269 + i] = -1;
 				app.scr_hensu[269] = 0;
 				app.scr_hensu[270] = 2;

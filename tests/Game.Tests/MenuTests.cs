@@ -79,7 +79,7 @@ public class MenuTests {
 		}
 	}
 
-	[Fact(Skip = "needs the map-0 script's event 33 (the escape item): flag 53 set, then a message whose page holds %t()%")]
+	[Fact]
 	public void The_escape_item_leaves_by_the_map_exit() {
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
