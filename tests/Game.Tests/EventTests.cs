@@ -8,14 +8,6 @@ using Xunit;
 [Collection("engine")]
 public class EventTests {
 
-	// The lines of the example script up to frame last.
-	static string[] Events(int last) {
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "examples/Title/events.txt"))) dir = Path.GetDirectoryName(dir);
-		return File.ReadAllLines(Path.Combine(dir, "examples/Title/events.txt"))
-			.Where(l => l.Length > 0 && char.IsDigit(l[0]) && int.Parse(l.Split(' ')[0]) <= last).ToArray();
-	}
-
 	static string At(string[] frames, int frame) {
 		return frames.Single(f => f.StartsWith(frame + "  gamPha 13:"));
 	}
@@ -23,7 +15,7 @@ public class EventTests {
 	[Fact]
 	public void A_choice_answered_no_says_so_and_yes_lets_a_member_join() {
 		using (GameRun run = new GameRun()) {
-			string[] frames = run.Run(Events(876));
+			string[] frames = run.Run(GameRun.Example("events.txt", 876));
 			Assert.Contains("party 0 items", At(frames, 700));
 			Assert.Contains("Maybe another time, then.", At(frames, 700));
 			Assert.Contains("party 0,1 items", At(frames, 876));
@@ -33,7 +25,7 @@ public class EventTests {
 	[Fact]
 	public void The_inn_heals_a_hurt_member_and_takes_its_price() {
 		using (GameRun run = new GameRun()) {
-			run.Run(Events(1030));	// the inn's rows, the room first
+			run.Run(GameRun.Example("events.txt", 1030));	// the inn's rows, the room first
 			gameSystem.GameLib app = GameRun.Game.gameLibWork;
 			app.scr_hensu[394] = 1;	// character 0's HP
 			foreach (KeyCode k in new[] { KeyCode.Y, KeyCode.T }) {
@@ -51,7 +43,7 @@ public class EventTests {
 	[Fact]
 	public void The_inn_keeps_the_gold_when_it_is_too_little() {
 		using (GameRun run = new GameRun()) {
-			string[] frames = run.Run(Events(1260));
+			string[] frames = run.Run(GameRun.Example("events.txt", 1260));
 			Assert.Contains("gold 999989 ", At(frames, 1096));	// the room paid
 			Assert.Contains("gold 999989 ", At(frames, 1260));	// the royal suite refused
 		}
@@ -60,7 +52,7 @@ public class EventTests {
 	[Fact]
 	public void A_gift_gives_items_and_gold() {
 		using (GameRun run = new GameRun()) {
-			string[] frames = run.Run(Events(1440));
+			string[] frames = run.Run(GameRun.Example("events.txt", 1440));
 			Assert.Contains("gold 1000089 party 0,1 items 3x2\n", At(frames, 1440).Replace("\r", ""));
 			Assert.Contains("You got 2 of item 3 and 100 gold.", At(frames, 1440));
 		}
@@ -69,7 +61,7 @@ public class EventTests {
 	[Fact]
 	public void A_chest_gives_its_items_once() {
 		using (GameRun run = new GameRun()) {
-			string[] frames = run.Run(Events(1620));
+			string[] frames = run.Run(GameRun.Example("events.txt", 1620));
 			Assert.Contains("You found item 5 x2.", At(frames, 1540));
 			Assert.Contains("The chest is empty.", At(frames, 1620));
 			Assert.Contains("items 3x2,5x2\n", At(frames, 1620).Replace("\r", ""));
@@ -79,7 +71,7 @@ public class EventTests {
 	[Fact]
 	public void The_name_entry_takes_a_name() {
 		using (GameRun run = new GameRun()) {
-			string[] frames = run.Run(Events(1990));
+			string[] frames = run.Run(GameRun.Example("events.txt", 1990));
 			Assert.Contains("A fine name, dan.", At(frames, 1990));
 			Assert.Equal("dan", GameRun.Game.gameLibWork.ply_name_tbl[0]);
 		}
@@ -88,7 +80,7 @@ public class EventTests {
 	[Fact]
 	public void A_step_on_cell_shows_its_message() {
 		using (GameRun run = new GameRun()) {
-			string[] frames = run.Run(Events(2098));
+			string[] frames = run.Run(GameRun.Example("events.txt", 2098));
 			Assert.Contains("You stepped on a strange stone.", At(frames, 2098));
 		}
 	}
@@ -98,7 +90,7 @@ public class EventTests {
 	[Fact]
 	public void After_a_gift_the_warp_still_changes_place() {
 		using (GameRun run = new GameRun()) {
-			string[] frames = run.Run(Events(2600));
+			string[] frames = run.Run(GameRun.Example("events.txt", 2600));
 			Assert.Contains("place 1 cell 5,5", At(frames, 2600));
 		}
 	}
@@ -106,7 +98,7 @@ public class EventTests {
 	[Fact]
 	public void The_jewel_colosseum_and_quests_people_open_their_screens() {
 		using (GameRun run = new GameRun()) {
-			string[] frames = run.Run(Events(2800));
+			string[] frames = run.Run(GameRun.Example("events.txt", 2800));
 			Assert.Contains("Jewel synthesis", At(frames, 2310));
 			Assert.Contains("Battle Arena", At(frames, 2420));
 			Assert.Contains("Come again.", At(frames, 2460));
@@ -121,8 +113,8 @@ public class EventTests {
 	[InlineData(true)]
 	public void The_battle_people_open_their_battles(bool boss) {
 		using (GameRun run = new GameRun()) {
-			string[] frames = run.Run(boss ? Events(2812).Concat(new[] { "2820 key RightArrow 12", "2840 key UpArrow 36",
-				"2880 key RightArrow 4", "2890 key UpArrow 2", "2900 key Y", "2902 key T", "2940 print" }).ToArray() : Events(2940));
+			string[] frames = run.Run(boss ? GameRun.Example("events.txt", 2812).Concat(new[] { "2820 key RightArrow 12", "2840 key UpArrow 36",
+				"2880 key RightArrow 4", "2890 key UpArrow 2", "2900 key Y", "2902 key T", "2940 print" }).ToArray() : GameRun.Example("events.txt", 2940));
 			Assert.StartsWith("2940  gamPha 34:", frames.Last());
 		}
 	}

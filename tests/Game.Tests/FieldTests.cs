@@ -7,18 +7,10 @@ using Xunit;
 [Collection("engine")]
 public class FieldTests {
 
-	// The lines of the example script up to frame last.
-	static string[] Field(int last) {
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "examples/Title/field.txt"))) dir = Path.GetDirectoryName(dir);
-		return File.ReadAllLines(Path.Combine(dir, "examples/Title/field.txt"))
-			.Where(l => l.Length > 0 && char.IsDigit(l[0]) && int.Parse(l.Split(' ')[0]) <= last).ToArray();
-	}
-
 	[Fact]
 	public void Player_walks_is_stopped_by_a_wall_warps_to_place_1_and_back_and_meets_a_battle() {
 		using (GameRun run = new GameRun()) {
-			string[] frames = run.Run(Field(1147));
+			string[] frames = run.Run(GameRun.Example("field.txt", 1147));
 			Assert.Contains(frames, f => f.StartsWith("500  gamPha 13: map 0 place 0 cell 3,3"));
 			Assert.Contains(frames, f => f.StartsWith("560  gamPha 13: map 0 place 0 cell 5,3"));	// the wall at x 6
 			Assert.Contains(frames, f => f.StartsWith("620  gamPha 13: map 0 place 0 cell 5,7"));	// the tap
@@ -36,7 +28,7 @@ public class FieldTests {
 		using (GameRun run = new GameRun()) {
 			Environment.SetEnvironmentVariable("GAME_LANGUAGE", "Japanese");
 			try {
-				string[] frames = run.Run(Field(500));
+				string[] frames = run.Run(GameRun.Example("field.txt", 500));
 				Assert.True(gameSystem.japan);
 				Assert.Contains(frames, f => f.StartsWith("500  gamPha 13: map 0 place 0 cell 3,3"));
 			} finally {

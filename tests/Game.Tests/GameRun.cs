@@ -31,6 +31,14 @@ sealed class GameRun : IDisposable {
 		return output.ToString().Split("frame ");
 	}
 
+	// The lines of the example script examples/Title/name up to frame last.
+	public static string[] Example(string name, int last = int.MaxValue) {
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "examples/Title", name))) dir = Path.GetDirectoryName(dir);
+		return File.ReadAllLines(Path.Combine(dir, "examples/Title", name))
+			.Where(l => l.Length > 0 && char.IsDigit(l[0]) && int.Parse(l.Split(' ')[0]) <= last).ToArray();
+	}
+
 	public static gameSystem Game { get { return Glb.Wk.game_system; } }
 
 	// A member of the game that has no public path.
