@@ -99,7 +99,7 @@ public class EventTests {
 	public void The_jewel_colosseum_and_quests_people_open_their_screens() {
 		using (GameRun run = new GameRun()) {
 			string[] frames = run.Run(GameRun.Example("events.txt", 2800));
-			Assert.Contains("Jewel synthesis", At(frames, 2310));
+			Assert.Contains("Select 1st jewel to synthesize.", At(frames, 2310));
 			Assert.Contains("Battle Arena", At(frames, 2420));
 			Assert.Contains("Come again.", At(frames, 2460));
 			Assert.Contains("Available", At(frames, 2760));

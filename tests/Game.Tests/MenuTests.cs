@@ -160,9 +160,7 @@ public class MenuTests {
 	public void Two_jewels_combine_into_a_third_at_the_jewel_person() {
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
-			App.scr_flg[590 + 264] = 2;
-			App.scr_flg[590 + 265] = 2;
-			// From 3,3 to 10,8, facing the jewel person at 10,7.
+			// From 3,3 to 10,8, facing the jewel person at 10,7, who gives jewels 264 and 265.
 			Key(KeyCode.DownArrow, 20);
 			Key(KeyCode.RightArrow, 28);
 			Key(KeyCode.UpArrow, 6);
