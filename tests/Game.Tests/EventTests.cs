@@ -53,7 +53,7 @@ public class EventTests {
 	public void A_gift_gives_items_and_gold() {
 		using (GameRun run = new GameRun()) {
 			string[] frames = run.Run(GameRun.Example("events.txt", 1440));
-			Assert.Contains("gold 1000089 party 0,1 items 3x2\n", At(frames, 1440).Replace("\r", ""));
+			Assert.Contains("gold 1000089 party 0,1 items 3x2 hp", At(frames, 1440).Replace("\r", ""));
 			Assert.Contains("You got 2 of item 3 and 100 gold.", At(frames, 1440));
 		}
 	}
@@ -64,7 +64,7 @@ public class EventTests {
 			string[] frames = run.Run(GameRun.Example("events.txt", 1620));
 			Assert.Contains("You found item 5 x2.", At(frames, 1540));
 			Assert.Contains("The chest is empty.", At(frames, 1620));
-			Assert.Contains("items 3x2,5x2\n", At(frames, 1620).Replace("\r", ""));
+			Assert.Contains("items 3x2,5x2 hp", At(frames, 1620).Replace("\r", ""));
 		}
 	}
 
