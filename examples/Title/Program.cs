@@ -1,7 +1,7 @@
 // Does Unity's part for the game and no more: builds the scene's objects, runs the stand-in
 // engine's frame loop, feeds the touches and keys of a script, and prints at the frames asked for
-// the game phase (on the field also the map, the player's cell, gold, party, items and HP) and the
-// text on screen: the glyphs the game drew that frame.
+// the game phase (on the field also the map, the player's cell, gold, party, items, HP and
+// levels) and the text on screen: the glyphs the game drew that frame.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -70,13 +70,14 @@ public static class Program
 				EngineHost.Step();
 				gameSystem.GameLib app = Glb.Wk.game_system.gameLibWork;
 				// On the field (phase 13) the screen text shows neither where the player stands nor his
-				// gold, party (character numbers), items (number x count) and the members' HP.
-				string field = app.gamPha != 13 ? "" : string.Format(" map {0} place {1} cell {2},{3} gold {4} party {5} items {6} hp {7}",
+				// gold, party (character numbers), items (number x count) and the members' HP and levels.
+				string field = app.gamPha != 13 ? "" : string.Format(" map {0} place {1} cell {2},{3} gold {4} party {5} items {6} hp {7} lv {8}",
 					app.scr_hensu[299], app.scr_hensu[300], app.gchr_x[app.plyIdx] / 60, app.gchr_y[app.plyIdx] / 60,
 					(app.scr_hensu[308] & 0xffff) + app.scr_hensu[309] * 0x10000,
 					string.Join(",", app.scr_hensu.Skip(269).Take(6).Where(c => c >= 0)),
 					string.Join(",", Enumerable.Range(0, 379).Where(i => app.scr_flg[590 + i] != 0).Select(i => i + "x" + (app.scr_flg[590 + i] & 255))),
-					string.Join(",", app.scr_hensu.Skip(269).Take(6).Where(c => c >= 0).Select(c => (app.scr_hensu[394 + c * 2] & 0xffff) + app.scr_hensu[395 + c * 2] * 0x10000)));
+					string.Join(",", app.scr_hensu.Skip(269).Take(6).Where(c => c >= 0).Select(c => (app.scr_hensu[394 + c * 2] & 0xffff) + app.scr_hensu[395 + c * 2] * 0x10000)),
+					string.Join(",", app.scr_hensu.Skip(269).Take(6).Where(c => c >= 0).Select(c => app.scr_hensu[770 + c] + 1)));
 				Console.WriteLine("frame " + Time.frameCount + "  gamPha " + app.gamPha + ":" + field);
 				foreach (string l in screen_text()) Console.WriteLine("    " + l);
 				break;
