@@ -9,7 +9,7 @@ public partial class gameSystem
 	/// at the start of a turn of battle slot scr_btl_wait_chr (99 any) its count scr_btl_wait_dat
 	/// goes up, and when it reaches scr_btl_wait the wait is used up and its message
 	/// scr_btl_wait_label goes to btl_eve_jmp_label, for phase 55 to show. The script arms the
-	/// waits with %c(SLWAIT=typ,chr,count,label)%.
+	/// waits with %c(SLWAIT=chr,count,label)%.
 	/// </summary>
 	int btl_wait_jyoken_chk(gameSystem.GameLib app, int typ)
 	{

@@ -1348,19 +1348,19 @@ public partial class gameSystem
 						else if (app.msg_cmd_str == "SLWAIT")
 						{
 							// Arms a scripted event of the next battle in a free slot, once per
-							// message: condition, battle slot (99 any), count, message number
-							// (btl_wait_jyoken_chk).
+							// message: at the count-th turn start of a battle slot (99 any), a
+							// message number (btl_wait_jyoken_chk). msg_num holds three numbers.
 							int w = 0;
-							while (w < 4 && app.scr_btl_wait_label[w] != app.msg_num[3]) w++;
+							while (w < 4 && app.scr_btl_wait_label[w] != app.msg_num[2]) w++;
 							for (int j = 0; w == 4 && j < 4; j++)
 							{
 								if (app.scr_btl_wait_label[j] < 0)
 								{
-									btl_wait_jyoken_typ[j] = app.msg_num[0];
-									app.scr_btl_wait_chr[j] = (short)app.msg_num[1];
-									app.scr_btl_wait[j] = (short)app.msg_num[2];
+									btl_wait_jyoken_typ[j] = 1;
+									app.scr_btl_wait_chr[j] = (short)app.msg_num[0];
+									app.scr_btl_wait[j] = (short)app.msg_num[1];
 									app.scr_btl_wait_dat[j] = 0;
-									app.scr_btl_wait_label[j] = app.msg_num[3];
+									app.scr_btl_wait_label[j] = app.msg_num[2];
 									app.scr_btl_wait_idx = (short)j;
 									break;
 								}

@@ -192,7 +192,7 @@ public class BattleTests {
 	public void A_scripted_wait_shows_its_event_message_and_the_battle_goes_on() {
 		using (GameRun run = new GameRun()) {
 			gameSystem.GameLib app = Start(run, 122, true);
-			// The script's battle message and, after it, event message 11 (as %c(SLWAIT=1,99,2,11)%
+			// The script's battle message and, after it, event message 11 (as %c(SLWAIT=99,2,11)%
 			// arms it: at the second turn of anyone).
 			byte[] msg = System.Text.Encoding.ASCII.GetBytes("\\10\0Fight!\\G0\\11\0Watch out!\\K\\G7");
 			for (int i = 0; i < msg.Length; i++) app.scr_data[i] = (sbyte)msg[i];

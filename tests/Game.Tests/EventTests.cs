@@ -107,15 +107,26 @@ public class EventTests {
 		}
 	}
 
-	// The event battle person at 10,1 (the example's end), and the boss at 12,1.
-	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void The_battle_people_open_their_battles(bool boss) {
+	// The boss at 12,1 opens his battle.
+	[Fact]
+	public void The_boss_person_opens_his_battle() {
 		using (GameRun run = new GameRun()) {
-			string[] frames = run.Run(boss ? GameRun.Example("events.txt", 2812).Concat(new[] { "2820 key RightArrow 12", "2840 key UpArrow 36",
-				"2880 key RightArrow 4", "2890 key UpArrow 2", "2900 key Y", "2902 key T", "2940 print" }).ToArray() : GameRun.Example("events.txt", 2940));
+			string[] frames = run.Run(GameRun.Example("events.txt", 2812).Concat(new[] { "2820 key RightArrow 12", "2840 key UpArrow 36",
+				"2880 key RightArrow 4", "2890 key UpArrow 2", "2900 key Y", "2902 key T", "2940 print" }).ToArray());
 			Assert.StartsWith("2940  gamPha 34:", frames.Last());
+		}
+	}
+
+	// The event battle person at 10,1 (the example's end): the battle, the event the message arms
+	// (%c(SLWAIT=...)%) at its second turn, then the message goes on after the battle and closes.
+	[Fact]
+	public void The_event_battle_shows_its_scripted_event_and_its_message_goes_on_after_it() {
+		using (GameRun run = new GameRun()) {
+			string[] frames = run.Run(GameRun.Example("events.txt"));
+			Assert.Contains(frames, f => f.StartsWith("2940  gamPha 34:"));
+			Assert.Contains("The monsters call for help!", frames.Single(f => f.StartsWith("3050  gamPha 56:")));
+			Assert.Contains("That was close.", At(frames, 4370));
+			Assert.DoesNotContain("That was close.", At(frames, 4420));
 		}
 	}
 }
