@@ -22,19 +22,12 @@ public class BattleTests {
 		return app;
 	}
 
-	static void Key(KeyCode k) {
-		Input.SetKey(k, true);
-		EngineHost.Step();
-		Input.SetKey(k, false);
-		EngineHost.Step();
-	}
-
 	// The select key, pressed until the game takes it (the phase, or the list row, changes).
 	static void Select(gameSystem.GameLib app) {
 		int gam = app.gamPha, pha = app.btl_pha, sys = app.selSys;
 		for (int i = 0; i < 6 && app.gamPha == gam && app.btl_pha == pha && app.selSys == sys; i++) {
-			Key(KeyCode.Y);
-			Key(KeyCode.T);
+			GameRun.Key(KeyCode.Y, 1, 1);
+			GameRun.Key(KeyCode.T, 1, 1);
 			EngineHost.Run(3);
 		}
 	}
@@ -215,8 +208,8 @@ public class BattleTests {
 			// nobody hurt by it.
 			int hp = app.btl_chr_hp[0];
 			for (int i = 0; i < 6 && !Screen().Contains("Watch out!"); i++) {
-				Key(KeyCode.Y);
-				Key(KeyCode.T);
+				GameRun.Key(KeyCode.Y, 1, 1);
+				GameRun.Key(KeyCode.T, 1, 1);
 				EngineHost.Run(3);
 			}
 			Assert.Contains("Watch out!", Screen());

@@ -28,12 +28,8 @@ public class EventTests {
 			run.Run(GameRun.Example("events.txt", 1030));	// the inn's rows, the room first
 			gameSystem.GameLib app = GameRun.Game.gameLibWork;
 			app.scr_hensu[394] = 1;	// character 0's HP
-			foreach (KeyCode k in new[] { KeyCode.Y, KeyCode.T }) {
-				Input.SetKey(k, true);
-				EngineHost.Step();
-				Input.SetKey(k, false);
-				EngineHost.Run(2);
-			}
+			GameRun.Key(KeyCode.Y, 1, 2);
+			GameRun.Key(KeyCode.T, 1, 2);
 			EngineHost.Run(40);
 			Assert.Equal(50, app.scr_hensu[394]);	// a new game's full HP
 			Assert.Equal(999989, (app.scr_hensu[308] & 0xffff) + app.scr_hensu[309] * 0x10000);

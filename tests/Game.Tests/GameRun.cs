@@ -52,6 +52,14 @@ sealed class GameRun : IDisposable {
 		return obj.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(obj);
 	}
 
+	// A key held for frames frames, then wait frames with it up.
+	public static void Key(KeyCode k, int frames = 1, int wait = 10) {
+		Input.SetKey(k, true);
+		EngineHost.Run(frames);
+		Input.SetKey(k, false);
+		EngineHost.Run(wait);
+	}
+
 	// A finger down at screen pixels (y from the top) for three frames, then lifted.
 	public static void Tap(float x, float y) {
 		Touch t = new Touch();

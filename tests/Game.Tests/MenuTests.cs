@@ -20,24 +20,17 @@ public class MenuTests {
 		return string.Join("\n", (List<string>)typeof(Program).GetMethod("screen_text", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
 	}
 
-	static void Key(KeyCode k, int frames = 1, int wait = 10) {
-		Input.SetKey(k, true);
-		EngineHost.Run(frames);
-		Input.SetKey(k, false);
-		EngineHost.Run(wait);
-	}
-
 	// The pad's select: Y pressed, T let go.
 	static void Select() {
-		Key(KeyCode.Y, 1, 1);
-		Key(KeyCode.T, 1, 20);
+		GameRun.Key(KeyCode.Y, 1, 1);
+		GameRun.Key(KeyCode.T, 1, 20);
 	}
 
 	// Opens the menu with the Menu key and selects slot n (two rows of five).
 	static void Menu(int n) {
-		Key(KeyCode.Menu, 1, 20);
-		for (int i = 0; i < n % 5; i++) Key(KeyCode.RightArrow);
-		if (n >= 5) Key(KeyCode.DownArrow);
+		GameRun.Key(KeyCode.Menu, 1, 20);
+		for (int i = 0; i < n % 5; i++) GameRun.Key(KeyCode.RightArrow);
+		if (n >= 5) GameRun.Key(KeyCode.DownArrow);
 		Select();
 	}
 
@@ -118,16 +111,16 @@ public class MenuTests {
 			Menu(5);
 			Select();
 			Assert.Contains("Status\nchr 0\nitem 90\nitem 198\nitem 257", Screen());
-			Key(KeyCode.Escape, 1, 20);
-			Key(KeyCode.Escape, 1, 20);
-			Key(KeyCode.Escape, 1, 20);
+			GameRun.Key(KeyCode.Escape, 1, 20);
+			GameRun.Key(KeyCode.Escape, 1, 20);
+			GameRun.Key(KeyCode.Escape, 1, 20);
 			App.scr_flg[590 + 91] = 1;
 			int atk = (int)GameRun.Call("chr_para_get", App, 0, 0);
 			Menu(6);
 			Select();
 			Assert.Contains("Equip", Screen());
 			Select();	// into the weapons: take off, item 91
-			Key(KeyCode.DownArrow);
+			GameRun.Key(KeyCode.DownArrow);
 			Select();
 			Assert.Equal(91, App.scr_hensu[530]);
 			Assert.Equal(atk + 3, GameRun.Call("chr_para_get", App, 0, 0));
@@ -147,11 +140,11 @@ public class MenuTests {
 			Menu(7);
 			Assert.Contains("Please select a character to move.", Screen());
 			Select();	// member 0, at cell 0
-			Key(KeyCode.DownArrow);
+			GameRun.Key(KeyCode.DownArrow);
 			Select();
 			Assert.Equal(3, App.scr_hensu[554]);
 			Assert.Equal(8, App.scr_hensu[555]);
-			Key(KeyCode.Escape, 1, 20);	// leaving frees the models
+			GameRun.Key(KeyCode.Escape, 1, 20);	// leaving frees the models
 			Assert.Null(GSYS.cobj_data_obj[1]);
 		}
 	}
@@ -161,13 +154,13 @@ public class MenuTests {
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
 			// From 3,3 to 10,8, facing the jewel person at 10,7, who gives jewels 264 and 265.
-			Key(KeyCode.DownArrow, 20);
-			Key(KeyCode.RightArrow, 28);
-			Key(KeyCode.UpArrow, 6);
+			GameRun.Key(KeyCode.DownArrow, 20);
+			GameRun.Key(KeyCode.RightArrow, 28);
+			GameRun.Key(KeyCode.UpArrow, 6);
 			Select();
 			Assert.Contains("Select 1st jewel to synthesize.", Screen());
 			Select();	// 264
-			Key(KeyCode.RightArrow);
+			GameRun.Key(KeyCode.RightArrow);
 			Select();	// 265
 			Assert.Contains("item 266", Screen());
 			Select();
@@ -199,16 +192,16 @@ public class MenuTests {
 			run.Run(NewGame);
 			App.scr_hensu[21] = 15;	// the story step from which the menu shows missions
 			Menu(3);
-			Key(KeyCode.RightArrow);
-			Key(KeyCode.RightArrow);
+			GameRun.Key(KeyCode.RightArrow);
+			GameRun.Key(KeyCode.RightArrow);
 			Select();
 			Assert.Contains("mission 0   0x   Available", Screen());
-			Key(KeyCode.Escape, 1, 20);
-			Key(KeyCode.Escape, 1, 20);
-			Key(KeyCode.Escape, 1, 20);
+			GameRun.Key(KeyCode.Escape, 1, 20);
+			GameRun.Key(KeyCode.Escape, 1, 20);
+			GameRun.Key(KeyCode.Escape, 1, 20);
 			// From 3,3 to 7,10, into the quests person at 8,10.
-			Key(KeyCode.DownArrow, 28);
-			Key(KeyCode.RightArrow, 22);
+			GameRun.Key(KeyCode.DownArrow, 28);
+			GameRun.Key(KeyCode.RightArrow, 22);
 			Select();
 			Assert.Contains("monster 30", Screen());
 			Select();
@@ -222,8 +215,8 @@ public class MenuTests {
 	public void A_finished_mission_is_ended_at_its_person_and_shows_done() {
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
-			Key(KeyCode.DownArrow, 28);
-			Key(KeyCode.RightArrow, 22);
+			GameRun.Key(KeyCode.DownArrow, 28);
+			GameRun.Key(KeyCode.RightArrow, 22);
 			Select();
 			Select();
 			Select();	// accept mission 0
@@ -235,8 +228,8 @@ public class MenuTests {
 			Assert.Equal(-1, App.scr_hensu[98]);
 			Assert.Equal(100, App.scr_hensu[255]);	// the reward, in medals
 			Menu(3);
-			Key(KeyCode.RightArrow);
-			Key(KeyCode.RightArrow);
+			GameRun.Key(KeyCode.RightArrow);
+			GameRun.Key(KeyCode.RightArrow);
 			Select();
 			Assert.Contains("mission 0   1x   Available", Screen());
 		}
@@ -248,18 +241,18 @@ public class MenuTests {
 			run.Run(NewGame);
 			GameRun.Call("mon_zukan_set", App, 30, 0);	// as a battle does
 			Menu(9);
-			Key(KeyCode.DownArrow);
-			Key(KeyCode.RightArrow);
-			Key(KeyCode.RightArrow);
+			GameRun.Key(KeyCode.DownArrow);
+			GameRun.Key(KeyCode.RightArrow);
+			GameRun.Key(KeyCode.RightArrow);
 			Select();
 			Assert.Contains("Monster Guide", Screen());
 			GameRun.Tap(790, 25);	// the next heading, twice
 			EngineHost.Run(10);
 			GameRun.Tap(790, 25);
 			EngineHost.Run(10);
-			for (int i = 0; i < 5; i++) Key(KeyCode.DownArrow);
+			for (int i = 0; i < 5; i++) GameRun.Key(KeyCode.DownArrow);
 			Assert.Contains("monster 30", Screen());
-			Key(KeyCode.Escape, 1, 20);	// leaving frees the model
+			GameRun.Key(KeyCode.Escape, 1, 20);	// leaving frees the model
 			Assert.Null(GSYS.cobj_data_obj[8]);
 		}
 	}
@@ -269,9 +262,9 @@ public class MenuTests {
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
 			// From 3,3 to 12,8, facing the colosseum person at 12,7.
-			Key(KeyCode.DownArrow, 20);
-			Key(KeyCode.RightArrow, 36);
-			Key(KeyCode.UpArrow, 6);
+			GameRun.Key(KeyCode.DownArrow, 20);
+			GameRun.Key(KeyCode.RightArrow, 36);
+			GameRun.Key(KeyCode.UpArrow, 6);
 			Select();
 			Assert.Contains("Which course will you challenge?", Screen());
 			Select();	// cup 0
@@ -287,7 +280,7 @@ public class MenuTests {
 	public void A_menu_save_is_loaded_from_the_title_with_its_place_gold_and_items() {
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
-			Key(KeyCode.DownArrow, 8);
+			GameRun.Key(KeyCode.DownArrow, 8);
 			App.scr_flg[590 + 3] = 2;
 			GameRun.Call("sint_set", App, App.scr_hensu, 308, 1234);
 			Menu(9);
@@ -297,17 +290,17 @@ public class MenuTests {
 			Select();	// yes
 			Assert.Contains("Saved to File 1.", Screen());
 			Select();
-			Key(KeyCode.Escape, 1, 20);
+			GameRun.Key(KeyCode.Escape, 1, 20);
 			App.scr_flg[590 + 3] = 0;
 			GameRun.Call("sint_set", App, App.scr_hensu, 308, 5);
-			Key(KeyCode.RightArrow);
-			Key(KeyCode.RightArrow);
+			GameRun.Key(KeyCode.RightArrow);
+			GameRun.Key(KeyCode.RightArrow);
 			Select();	// back to the title
 			Select();
 			EngineHost.Run(60);
 			Assert.Equal(7, App.gamPha);
-			Key(KeyCode.RightArrow);
-			Key(KeyCode.RightArrow);
+			GameRun.Key(KeyCode.RightArrow);
+			GameRun.Key(KeyCode.RightArrow);
 			Select();	// Load Game
 			Select();
 			Select();
@@ -323,7 +316,7 @@ public class MenuTests {
 	public void The_save_button_saves_and_continue_goes_on_where_the_party_last_stopped() {
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
-			Key(KeyCode.DownArrow, 8);
+			GameRun.Key(KeyCode.DownArrow, 8);
 			GameRun.Tap(870, 20);	// the field's save button
 			EngineHost.Run(20);
 			Select();	// the cursor shows
@@ -331,12 +324,12 @@ public class MenuTests {
 			Select();	// yes
 			Assert.Contains("Saved to File 1.", Screen());
 			Select();
-			Key(KeyCode.Escape, 1, 20);
+			GameRun.Key(KeyCode.Escape, 1, 20);
 			Assert.Equal(0, App.mnuFlg);
-			Key(KeyCode.UpArrow, 8, 20);	// a stop on the field writes the quick save
+			GameRun.Key(KeyCode.UpArrow, 8, 20);	// a stop on the field writes the quick save
 			Menu(9);
-			Key(KeyCode.RightArrow);
-			Key(KeyCode.RightArrow);
+			GameRun.Key(KeyCode.RightArrow);
+			GameRun.Key(KeyCode.RightArrow);
 			Select();	// back to the title
 			Select();
 			EngineHost.Run(60);
@@ -353,16 +346,16 @@ public class MenuTests {
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
 			Menu(9);
-			Key(KeyCode.DownArrow);
+			GameRun.Key(KeyCode.DownArrow);
 			Select();
 			Assert.Contains("rireki 0", Screen());
-			Key(KeyCode.Escape, 1, 20);
-			Key(KeyCode.RightArrow);
+			GameRun.Key(KeyCode.Escape, 1, 20);
+			GameRun.Key(KeyCode.RightArrow);
 			Select();
 			Assert.Contains("option 0", Screen());
-			Key(KeyCode.Escape, 1, 20);
-			Key(KeyCode.Escape, 1, 20);
-			Key(KeyCode.Escape, 1, 20);
+			GameRun.Key(KeyCode.Escape, 1, 20);
+			GameRun.Key(KeyCode.Escape, 1, 20);
+			GameRun.Key(KeyCode.Escape, 1, 20);
 			Menu(8);
 			Assert.Contains("help 0   help 1", Screen());
 		}
@@ -387,7 +380,7 @@ public class MenuTests {
 			EngineHost.Run(5);
 			Assert.Equal(41, App.gamPha);
 			Assert.Contains("place 0\nLocation", Screen());
-			Key(KeyCode.Escape, 1, 40);
+			GameRun.Key(KeyCode.Escape, 1, 40);
 			Assert.Equal(13, App.gamPha);
 		}
 	}
