@@ -16,9 +16,10 @@ public partial class gameSystem
 		return tbl;
 	}
 
-	// Goods of each shop (shop_menu_make's shop_no): shop 1 a field shop, shop 9 the paid shop.
+	// Goods of each shop (shop_menu_make's shop_no): shop 1 a field shop (the warp item 20 and the
+	// escape item 21 last), shop 9 the paid shop.
 	private readonly short[][] shop_goods_tbl = Enumerable.Range(0, 16).Select(i =>
-		i == 1 ? new short[] { 0, 1, 9, 90, 197, 198 } :
+		i == 1 ? new short[] { 0, 1, 9, 90, 197, 198, 20, 21 } :
 		i == 9 ? new short[] { 426, 427, 428, 429, 433 } : new short[0]).ToArray();
 
 	// Price of each item (paid points for the paid shop's goods); shops buy at half price and

@@ -6,7 +6,8 @@ using UnityEngine;
 using Xunit;
 
 // The in-game menu and its screens, and the screens the map-0 people open, played with keys from
-// the first field frame of a new game (the start of examples/Title/field.txt).
+// the first field frame of a new game (the start of examples/Title/field.txt); the warp and
+// escape items bought at the shop person first, as examples/Title/items.txt buys them.
 [Collection("engine")]
 public class MenuTests {
 
@@ -57,8 +58,8 @@ public class MenuTests {
 	[Fact]
 	public void The_warp_item_takes_the_party_to_its_place_on_map_0() {
 		using (GameRun run = new GameRun()) {
-			run.Run(NewGame);
-			App.scr_flg[590 + 20] = 1;
+			run.Run(GameRun.Example("items.txt", 845));	// items 20 and 21 bought at the shop person
+			Assert.Equal(1, App.scr_flg[590 + 20]);
 			Menu(0);
 			Select();
 			Select();	// the warp map with map 0's one place
@@ -75,10 +76,11 @@ public class MenuTests {
 	[Fact]
 	public void The_escape_item_leaves_by_the_map_exit() {
 		using (GameRun run = new GameRun()) {
-			run.Run(NewGame);
-			App.scr_flg[590 + 21] = 1;
+			run.Run(GameRun.Example("items.txt", 845));	// items 20 and 21 bought at the shop person
+			Assert.Equal(1, App.scr_flg[590 + 21]);
 			Menu(0);
 			Select();
+			GameRun.Key(KeyCode.RightArrow);	// item 21, beside item 20
 			Select();
 			Select();	// the one use of the escape item; the script's message
 			Select();
