@@ -25,11 +25,12 @@ public partial class gameSystem
 	// Prize icon pattern by cup * 3 + rank, -1 for none.
 	private int[] tougijyou_syouhin_icon_tbl = new int[] { -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 };
 
-	// Prize text and the text shown instead while item 429 is held (empty for none).
+	// Prize text (the item the colosseum person's script gives) and the text shown instead while
+	// item 429 is held (empty for none).
 	private static string[,] tougijyou_syouhin_list = new string[,] {
-		{ "prize 0", "" }, { "prize 1", "" }, { "prize 2", "" },
-		{ "prize 3", "" }, { "prize 4", "" }, { "prize 5", "" },
-		{ "prize 6", "" }, { "prize 7", "" }, { "prize 8", "" },
-		{ "prize 9", "" }, { "prize 10", "" }, { "prize 11", "" },
+		{ "item 40", "" }, { "item 41", "" }, { "item 42", "" },
+		{ "item 43", "" }, { "item 44", "" }, { "item 45", "" },
+		{ "item 46", "" }, { "item 47", "" }, { "item 48", "" },
+		{ "item 49", "" }, { "item 50", "" }, { "item 51", "" },
 	};
 }

@@ -29,7 +29,8 @@ public partial class gameSystem
 	// Encounter groups (scr_hensu[317]). Rows below 120 are random: four candidates rolled
 	// 40/26/24/10 percent, the count range (min, max), the capped companion (-1 none) and its cap.
 	// Rows from 120 are fixed groups of up to six monsters. Group 0 is map 0's encounter area,
-	// 121 the boss, 122 the event battle (120 is special: under scr_flg[KEY_DIR_17] its rates are overridden).
+	// 121 the boss, 122 the event battle, 123 to 126 the colosseum's rounds 1 to 4 (120 is special:
+	// under scr_flg[KEY_DIR_17] its rates are overridden).
 	private short[][] monster_group_tbl = monster_group_rows3();
 
 	private static short[][] monster_group_rows3()

@@ -32,14 +32,14 @@ public class BattleTests {
 		}
 	}
 
-	static string Screen() {
+	internal static string Screen() {
 		MethodInfo m = typeof(Program).GetMethod("screen_text", BindingFlags.NonPublic | BindingFlags.Static);
 		return string.Join(" | ", (List<string>)m.Invoke(null, null));
 	}
 
 	// Plays until done holds (or the frames run out), giving command button cmd() on each of
 	// the party's turns; collects what the screen showed.
-	static string Play(gameSystem.GameLib app, Func<int> cmd, Func<bool> done, int frames) {
+	internal static string Play(gameSystem.GameLib app, Func<int> cmd, Func<bool> done, int frames) {
 		string seen = "";
 		for (int f = 0; f < frames && !done(); f++) {
 			if (app.gamPha == 34 && app.btl_pha == 2 && app.btl_act_que_tbl[0] < app.btl_ply_max && (app.btl_chr_flg[0] & 4) == 0 && !app.btl_start_mov && f % 10 == 0) {

@@ -125,4 +125,41 @@ public class EventTests {
 			Assert.DoesNotContain("That was close.", At(frames, 4420));
 		}
 	}
+
+	// The colosseum person at 12,7 (examples/Title/colosseum.txt): cup 0's first level paid for,
+	// its four rounds won, the prize, and the next level entered with its own fee.
+	[Fact]
+	public void A_colosseum_cup_is_fought_round_by_round_and_its_prize_opens_the_next_level() {
+		using (GameRun run = new GameRun()) {
+			string[] frames = run.Run(GameRun.Example("colosseum.txt"));
+			Assert.Contains("gold 999899", At(frames, 745));
+			Assert.Contains("Round 1! Fight!", At(frames, 752));
+			Assert.Contains("Round 2! Fight!", At(frames, 1910));
+			Assert.Contains("Round 3! Fight!", At(frames, 3070));
+			Assert.Contains("The final round! Fight!", At(frames, 4230));
+			Assert.Contains("You won the cup!", At(frames, 5390));
+			Assert.Contains("items 40x1", At(frames, 5480));
+			Assert.Contains("gold 999699", At(frames, 5675));	// level 1's fee
+			gameSystem.GameLib app = GameRun.Game.gameLibWork;
+			Assert.Equal(1, app.scr_flg[120]);	// cup 0's first level cleared
+			Assert.Equal(1, app.scr_hensu[19]);
+		}
+	}
+
+	// A round lost (the hero at 1 HP guards) ends the cup: no prize, no level cleared.
+	[Fact]
+	public void A_lost_colosseum_round_ends_the_cup_without_a_prize() {
+		using (GameRun run = new GameRun()) {
+			run.Run(GameRun.Example("colosseum.txt", 762));	// round 1 called and chosen
+			gameSystem.GameLib app = GameRun.Game.gameLibWork;
+			app.scr_hensu[394] = 1;
+			string seen = BattleTests.Play(app, () => 3, () => app.gamPha == 13 && app.scr_flg[137] == 0, 3000);	// guard
+			EngineHost.Run(60);
+			Assert.Contains("The party was defeated...", seen);
+			Assert.Contains("You lost. The cup is over.", BattleTests.Screen());
+			Assert.Equal(0, app.scr_flg[120]);
+			Assert.Equal(0, app.scr_flg[590 + 40]);
+			Assert.Equal(1, app.scr_hensu[28]);	// the one round fought
+		}
+	}
 }

@@ -373,17 +373,20 @@ public class MenuTests {
 		}
 	}
 
+	// The map person at 4,9 gives the world map (examples/Title/worldmap.txt): the field's button
+	// opens it, Escape goes back; before that the button's place is only the field.
 	[Fact]
 	public void The_world_map_shows_map_0s_place_and_back_returns_to_the_field() {
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
-			App.bk_gamPha = App.gamPha;	// as the field's map input (bit 512) does after its fade
-			App.gamPha = 40;
-			EngineHost.Run(5);
-			Assert.Equal(41, App.gamPha);
-			Assert.Contains("place 0\nLocation", Screen());
-			GameRun.Key(KeyCode.Escape, 1, 40);
+			GameRun.Tap(870, 130);
+			EngineHost.Run(40);
 			Assert.Equal(13, App.gamPha);
+
+			string[] frames = run.Run(GameRun.Example("worldmap.txt"));
+			Assert.Contains("A map button is on the field now.", frames.Single(f => f.StartsWith("640 ")));
+			Assert.Contains("place 0\n    Location", frames.Single(f => f.StartsWith("760  gamPha 41:")).Replace("\r", ""));
+			Assert.StartsWith("850  gamPha 13:", frames.Last());
 		}
 	}
 }
