@@ -162,4 +162,16 @@ public class EventTests {
 			Assert.Equal(1, app.scr_hensu[28]);	// the one round fought
 		}
 	}
+
+	// Before cup 0's first level is cleared the next one is shut: a step right still enters the
+	// first level, for its fee.
+	[Fact]
+	public void A_colosseum_level_stays_shut_until_the_one_before_is_cleared() {
+		using (GameRun run = new GameRun()) {
+			string[] frames = run.Run(GameRun.Example("colosseum.txt", 632)
+				.Concat(new[] { "650 key RightArrow", "670 key Y", "672 key T", "710 key Y", "712 key T", "745 print" }).ToArray());
+			Assert.Contains("gold 999899", At(frames, 745));
+			Assert.Equal(0, GameRun.Game.gameLibWork.scr_hensu[19]);
+		}
+	}
 }
