@@ -2073,7 +2073,10 @@ public partial class gameSystem
 										}
 										app.btl_chr_sp_write[idx] -= work;
 										app.btl_chr_sp[idx] = app.btl_chr_sp_write[idx];
-										app.scr_hensu[426 + app.scr_hensu[269 + idx]] = (short)app.btl_chr_sp[idx];
+										if (idx < app.btl_ply_max)
+										{
+											app.scr_hensu[426 + app.scr_hensu[269 + idx]] = (short)app.btl_chr_sp[idx];
+										}
 										dam_draw_req(app, app.btl_act_que_tbl[0], work, 1, 14, wait + baseWait);
 										result = 2;
 									}
