@@ -51,7 +51,7 @@ public partial class gameSystem {
 				return true;
 			}
 		}
-		if ( app.scr_flg[ KEY_DIR_1 ] != 0 && ( x+wh > app.scr_x-ofs-60 && x < app.view_x+ofs+app.scr_put_dot_size_x+60 && 
+		if ( app.scr_flg[ KEY_DIR_1 ] != 0 && ( x+wh > app.scr_x-ofs-60 && x < app.scr_x+ofs+app.scr_put_dot_size_x+60 && 
 			   y+ht > app.scr_y-ofs-60 && y < app.scr_y+ofs+app.scr_put_dot_size_y+60 ) ){
 			return true;
 		}
@@ -174,7 +174,7 @@ void btl_chr_fbx_road( GameLib app, int mode ){
 						GSYS.obj_parent_set( 0+idx, KEY_DIR_24+idx, "shadow" );
 					}
 				}else{
-					GSYS.cobj_data_obj[0+idx].transform.rotation = new Quaternion(0f,0f,0f,0f);
+					GSYS.cobj_data_obj[0+idx].transform.rotation = Quaternion.identity;
 				}
 				if ( mode == 0 ){
 					if ( i < 5 ){
@@ -221,7 +221,7 @@ void btl_chr_fbx_road_idx( GameLib	app,int mode, int idx ){
 						GSYS.obj_parent_set( 0+fbx_idx, KEY_DIR_24+fbx_idx, "shadow" );
 					}
 				}else if ( GSYS.cobj_data_obj[0+fbx_idx] != null ){
-					GSYS.cobj_data_obj[0+fbx_idx].transform.rotation = new Quaternion(0f,0f,0f,0f);
+					GSYS.cobj_data_obj[0+fbx_idx].transform.rotation = Quaternion.identity;
 				}
 				if ( mode == 0 ){
 					if ( i < 5 ){
@@ -269,7 +269,7 @@ void btl_mon_fbx_road( GameLib app,int img_no, int col, int no, int pos ){
 					makeTexture_png_sub( 8+no, 108+no, "mon/boss"+string.Format("{0:D2}", img_no-23)+"p"+col,0,1 , load_flg );
 			}
 		}else{
-			GSYS.cobj_data_obj[8+no].transform.rotation = new Quaternion(0f,0f,0f,0f);
+			GSYS.cobj_data_obj[8+no].transform.rotation = Quaternion.identity;
 		}
 		if ( pos >= 0 ){
 			// The animation starts at a random frame below 30.
