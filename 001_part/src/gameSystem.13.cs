@@ -241,7 +241,7 @@ public partial class gameSystem{
 								int item_type = item_dat_tbl[app.have_item_list[app.itemIdx]][2];
 								int get_max;
 								short inc_val;
-								short stat_val;
+								int stat_val;
 								// n is the character number held in the selected party slot.
 								n 	 = app.scr_hensu[269 + app.selUse];
 								
@@ -533,7 +533,7 @@ public partial class gameSystem{
 								else if(item_type == KEY_DIR_6){
 									if((app.scr_hensu[856 + n]&81408) != 0){
 										int val;
-										app.scr_hensu[856 + n] &= (sbyte)(val = 16384);
+										app.scr_hensu[856 + n] &= (short)(val = 16384);
 										app.cptDrw |= 2;
 										snd_req_sub(app,KEY_DIR_10,1);
 										use_flg = 1;
@@ -730,7 +730,7 @@ public partial class gameSystem{
 												// The stat index is item_type-KEY_DIR_17. The cap is
 												// checked before adding, so one use can start from
 												// just under the cap.
-												stat_val = (short)get_stat(app,n,item_type-KEY_DIR_17,0);
+												stat_val = (int)get_stat(app,n,item_type-KEY_DIR_17,0);
 												if(stat_val < max_para)
 												{
 													// Gains: max HP 10..13, max MP 5..8, and 1..3 for
