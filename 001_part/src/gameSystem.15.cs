@@ -411,7 +411,7 @@ public partial class gameSystem
                                         // column 3 negated.
                                         temp = item_effect_no_tbl[app.have_item_list[app.itemIdx]][3] * (-1);
                                         chr = -50;
-                                        if (!app.btl_esc_flg && temp >= app.btl_ply_max)
+                                        if (!app.btl_esc_flg && idx >= app.btl_ply_max)
                                         {
                                             chr = -25;
                                         }
@@ -422,7 +422,7 @@ public partial class gameSystem
                                     {
                                         temp = item_effect_no_tbl[app.have_item_list[app.itemIdx]][3] * (-1);
                                         chr = -50;
-                                        if (!app.btl_esc_flg && temp >= app.btl_ply_max)
+                                        if (!app.btl_esc_flg && idx >= app.btl_ply_max)
                                         {
                                             chr = -25;
                                         }
@@ -433,7 +433,7 @@ public partial class gameSystem
                                     {
                                         temp = item_effect_no_tbl[app.have_item_list[app.itemIdx]][3] * (-1);
                                         chr = -50;
-                                        if (!app.btl_esc_flg && temp >= app.btl_ply_max)
+                                        if (!app.btl_esc_flg && idx >= app.btl_ply_max)
                                         {
                                             chr = -25;
                                         }
@@ -444,7 +444,7 @@ public partial class gameSystem
                                     {
                                         temp = item_effect_no_tbl[app.have_item_list[app.itemIdx]][3] * (-1);
                                         chr = -50;
-                                        if (!app.btl_esc_flg && temp >= app.btl_ply_max)
+                                        if (!app.btl_esc_flg && idx >= app.btl_ply_max)
                                         {
                                             chr = -25;
                                         }
@@ -781,12 +781,12 @@ public partial class gameSystem
                                             {
                                                 if (skill_data_tbl[app.skillIdxSta][9] == 10)
                                                 {
-                                                    kyoutuu_stat_set(app, chr, 10, 0, 100, 0, 0);
+                                                    kyoutuu_stat_set(app, (int)app.btl_tag_set_tbl[j], 10, 0, 100, 0, 0);
                                                     if (app.attack_hit_flg)
                                                     {
                                                         if (skill_data_tbl[app.skillIdxSta][8] == 9)
                                                         {
-                                                            kyoutuu_stat_set(app, chr, 9, 0, 200, 0, 0);
+                                                            kyoutuu_stat_set(app, (int)app.btl_tag_set_tbl[j], 9, 0, 200, 0, 0);
                                                         }
                                                     }
                                                 }
