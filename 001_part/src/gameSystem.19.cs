@@ -393,16 +393,16 @@ public partial class gameSystem {
                                         a = 0;
                                         while (a < 9) {
                                             if ((bg&hp[a]) != 0) {
-                                                draw_ptn_sub(app, (int)ht[a], aw+4+b%3*KEY_DIR_20, y+106-b/6*KEY_DIR_20, 100, 100, 0);
+                                                draw_ptn_sub(app, (int)ht[a], aw+4+b%3*KEY_DIR_20, y+106-b/3*KEY_DIR_20, 100, 100, 0);
                                                 b++;
                                             }
                                             a++;
                                         }
                                         if ((app.btl_chr_flg[party_idx]&1077952512) != 0 || (app.btl_chr_flg2[party_idx]&65536) != 0) {
-                                            draw_ptn_sub(app, 424, aw+4+b%3*KEY_DIR_20, y+106-b/6*KEY_DIR_20, 100, 100, 0);
+                                            draw_ptn_sub(app, 424, aw+4+b%3*KEY_DIR_20, y+106-b/3*KEY_DIR_20, 100, 100, 0);
                                         } else {
                                             if ((app.btl_chr_flg[party_idx]&8192) != 0 || (app.btl_chr_flg2[party_idx]&16384) != 0) {
-                                                draw_ptn_sub(app, 425, aw+4+b%3*KEY_DIR_20, y+106-b/6*KEY_DIR_20, 100, 100, 0);
+                                                draw_ptn_sub(app, 425, aw+4+b%3*KEY_DIR_20, y+106-b/3*KEY_DIR_20, 100, 100, 0);
                                             }
                                         }
                                         int id;
@@ -513,7 +513,7 @@ public partial class gameSystem {
         int a;
         int b = item_type_tbl[soubi_type_tbl[mode]];
         app.have_item_list_max = 0;
-        if (app.scr_hensu[soubi_idx_tbl[mode]+soubi_chr] != -1) {
+        if (soubi_chr != -1 && app.scr_hensu[soubi_idx_tbl[mode]+soubi_chr] != -1) {
             app.have_item_list[app.have_item_list_max++] = 9999;
         }
         for (a = 0; a < 379; a++) {
