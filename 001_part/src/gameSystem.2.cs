@@ -887,6 +887,10 @@ void dim_key_csr_move(int addx,int addy)
                 check_dim_key_csr_x+=10;
 
             chg_x=chg_y=0;
+            if(check_dim_key_csr_x>=10) {
+                check_dim_key_csr_x=0;
+                chg_x=1;
+            }
             // Skips empty cells. Moving right past a row's end goes to column 0 and counts as page
             // over. Otherwise the column walks left to the row's last button, and a column of -1
             // ends the walk and is clamped to 0.
