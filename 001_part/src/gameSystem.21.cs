@@ -4214,7 +4214,7 @@ public partial class gameSystem {
 									}
 									else if ((app.btl_com_dat == 2 || app.btl_com_dat == 9) && skill_data_tbl[app.skillIdxSta][3] != 1)
 									{
-										if (skill_data_tbl[app.skillIdxSta][3] != 3 && skill_data_tbl[app.skillIdxSta][3] != 5 ||
+										if (skill_data_tbl[app.skillIdxSta][3] != 3 && skill_data_tbl[app.skillIdxSta][3] != 5 && skill_data_tbl[app.skillIdxSta][3] != 4 ||
 											(skill_data_tbl[app.skillIdxSta][3] == 4 && CheckBattleAttack(app, app.selUse + app.btl_ply_max, app.btl_chr_area[app.selUse + app.btl_ply_max]) != 0 ||
 											app.btl_chr_pos[app.selUse + app.btl_ply_max] == 0))
 										{
@@ -4827,7 +4827,7 @@ public partial class gameSystem {
 								}
 								else if ((app.btl_com_dat == 2 || app.btl_com_dat == 9) && skill_data_tbl[app.skillIdxSta][3] != 1 || app.btl_com_dat == 3)
 								{
-									if (skill_data_tbl[app.skillIdxSta][3] != 3 && skill_data_tbl[app.skillIdxSta][3] != 5 ||
+									if (skill_data_tbl[app.skillIdxSta][3] != 3 && skill_data_tbl[app.skillIdxSta][3] != 5 && skill_data_tbl[app.skillIdxSta][3] != 4 ||
 										(skill_data_tbl[app.skillIdxSta][3] == 4 && CheckBattleAttack(app, app.selUse + app.btl_ply_max, app.btl_chr_area[app.selUse + app.btl_ply_max]) != 0 ||
 										app.btl_chr_pos[app.selUse + app.btl_ply_max] == 0))
 									{
@@ -4842,7 +4842,7 @@ public partial class gameSystem {
 								if (cnt == 0)
 								{
 									app.selUse = keep_sel;
-									app.area_check = (sbyte)keep_sel;
+									app.area_check = (sbyte)keep_area;
 								}
 								else if (app.selUse != keep_sel)
 								{
@@ -5383,7 +5383,7 @@ public partial class gameSystem {
 										wk = app.btl_ply_max + NextRandom(app) % (app.btl_chr_max - app.btl_ply_max);
 									} while (app.btl_chr_hp_write[wk] <= 0);
 
-									if (app.btl_chr_def[wk2] != -1)
+									if (app.btl_chr_def[wk] != -1)
 									{
 										dam_draw_req(app, wk, app.btl_chr_hp_max[val] * -5, 0, 14, KEY_DIR_3);
 									}
