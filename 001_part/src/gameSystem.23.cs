@@ -55,15 +55,17 @@ public partial class gameSystem
 			// are all queued.
 			short[] emy_order = new short[]{9,KEY_DIR_0,KEY_DIR_3,10,KEY_DIR_1,KEY_DIR_4};
 			for(i=0;i<6;i++){
+				bool emy_live = false;
 				for(j=0;j<app.btl_emy_max;j++){
 					if(app.btl_chr_area[app.btl_ply_max+j]==emy_order[i]) {
 						chr_num_pri[type_num] = app.btl_ply_max+j;
 						type_num++;
+						if(app.btl_chr_hp[app.btl_ply_max+j]>0){emy_live = true;}
 					}
 				}
 				// when skill is acting 
 				if(app.btl_pha==6 || app.btl_pha==7) {
-					if(j==app.btl_emy_max || (app.btl_chr_hp[app.btl_ply_max+j]<=0)) {
+					if(!emy_live) {
 						if(!app.stan_skill_list_draw_flg){
 							if(skill_data_tbl[app.skillIdxSta][3]!=0 && skill_data_tbl[app.skillIdxSta][3]!=4 && skill_data_tbl[app.skillIdxSta][3]!=1 || app.bcombo_ply_flg){
 								// Registers a selectable frame for this enemy area slot. For area
@@ -108,6 +110,7 @@ public partial class gameSystem
 			offset_y = 0;
 			temp_y=0;
 			chk_idx=0;
+			at_rat=0.0f;
 			// Indices below btl_ply_max are players; indices from btl_ply_max up are enemies.
 			i = chr_num_pri[loop_c];
 			// about Player drawing.
@@ -202,8 +205,8 @@ public partial class gameSystem
 										}
 										else if(((app.startbtlaniTime-app.btlaniTime)/3)==3){ app.atk_hit_draw_flg = true; }
 									}
-									// at_rat is not reset inside this method. Once set, it also
-									// moves characters drawn later in the frame.
+									// at_rat is reset for each character, so it moves only
+									// this character.
 									if(y!=1 && ptn>=KEY_DIR_1 && ptn<=KEY_DIR_3){ at_rat = 1.5f; }
 								}
 								//Damage motion
@@ -786,7 +789,7 @@ public partial class gameSystem
 			}
 					
 			i3d_flush(app);
-			app.dam_ani_time--;
+			if(app.dam_ani_time!=0){app.dam_ani_time--;}
 			if(app.btl_auto_flg){
 				app.dam_ani_time = 0;
 			}
