@@ -244,7 +244,7 @@ public partial class gameSystem {
 		// Rows come from the area thresholds: 0, 1 or 2.
 		for (int i=0; i < app.btl_emy_max; i++)
 		{
-			if(app.btl_chr_ptn[i] >= 0)
+			if(app.btl_chr_ptn[i+app.btl_ply_max] >= 0)
 			{
 				if (app.btl_chr_area[i+app.btl_ply_max] < gameSystem.KEY_DIR_0)
 					app.btl_chr_pos[i+app.btl_ply_max] = 0;
