@@ -54,7 +54,7 @@ public partial class gameSystem
             // ＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊
             // エンカウントチェック可能
             // ＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊＊
-            if(app.ply_old_x != app.gchr_x[app.plyIdx] && app.ply_old_y != app.gchr_y[app.plyIdx]){
+            if(app.ply_old_x != app.gchr_x[app.plyIdx] || app.ply_old_y != app.gchr_y[app.plyIdx]){
                 ply_move_flg = 1;
             }
             app.enco_chk_flg = 1;		// エンカウントチェックフラグＯＮ
@@ -708,7 +708,7 @@ public partial class gameSystem
         int i, j, work;
 
         // 数量が０のアイテムを所持品から削除する
-        short[] work_flg = new Int16[161];
+        short[] work_flg = new Int16[450];
 
         j = 0;
         for(i=0;i<app.scr_hensu[1117];i++){

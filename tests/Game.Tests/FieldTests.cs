@@ -10,7 +10,7 @@ public class FieldTests {
 	[Fact]
 	public void Player_walks_is_stopped_by_a_wall_warps_to_place_1_and_back_and_meets_a_battle() {
 		using (GameRun run = new GameRun()) {
-			string[] frames = run.Run(GameRun.Example("field.txt", 1147));
+			string[] frames = run.Run(GameRun.Example("field.txt", 997));
 			Assert.Contains(frames, f => f.StartsWith("500  gamPha 13: map 0 place 0 cell 3,3"));
 			Assert.Contains(frames, f => f.StartsWith("560  gamPha 13: map 0 place 0 cell 5,3"));	// the wall at x 6
 			Assert.Contains(frames, f => f.StartsWith("620  gamPha 13: map 0 place 0 cell 5,7"));	// the tap
@@ -18,8 +18,8 @@ public class FieldTests {
 			Assert.Contains(frames, f => f.StartsWith("790  gamPha 13: map 0 place 0 cell 2,11"));
 			Assert.Contains(frames, f => f.StartsWith("880  gamPha 13: map 0 place 0 cell 18,11"));
 			// Up and down the encounter area until a random battle starts.
-			Assert.Contains(frames, f => f.StartsWith("1097  gamPha 13:"));
-			Assert.DoesNotContain(frames, f => f.StartsWith("1147  gamPha 13"));
+			Assert.Contains(frames, f => f.StartsWith("947  gamPha 13:"));
+			Assert.DoesNotContain(frames, f => f.StartsWith("997  gamPha 13"));
 		}
 	}
 

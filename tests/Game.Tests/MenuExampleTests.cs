@@ -11,8 +11,8 @@ public class MenuExampleTests {
 			string[] frames = run.Run(GameRun.Example("menu.txt"));
 			string at(int frame) { return frames.Single(f => f.StartsWith(frame + "  gamPha")).Replace("\r", ""); }
 			Assert.Contains("items 3x2,266x1 hp", at(2870));	// two jewels combined
-			Assert.Contains("items 3x2,266x1 hp 48,47", at(3022));	// both hurt in the battle
-			Assert.Contains("items 3x1,266x1 hp 50,47", at(3098));	// a potion heals member 0
+			Assert.Contains("items 3x2,266x1 hp 48,49", at(3022));	// both hurt in the battle
+			Assert.Contains("items 3x1,266x1 hp 50,49", at(3098));	// a potion heals member 0
 			Assert.Contains("hp 50,50", at(3440));	// the skill heals member 1
 			Assert.Contains("items 3x1 hp", at(3950));	// the jewel set
 			Assert.Contains("mission 0   1x", at(4174));	// the quest done
