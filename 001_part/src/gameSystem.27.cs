@@ -506,7 +506,7 @@ public partial class gameSystem
 
 		if( b2 == true )
 		{
-			app.btl_chr_flg[idx]	= 0x2000000;
+			app.btl_chr_flg[idx]	|= 0x2000000;
 		}
 		if( b3 == true )
 		{
