@@ -218,8 +218,8 @@ public partial class gameSystem
         }
         else
         {
-            // Defense must be nonzero here. Attack 100 against defense 50 gives 200.
-            damage = attack * attack / defense;
+            // Defense is floored at 1 here. Attack 100 against defense 50 gives 200.
+            damage = attack * attack / Mathf.Max(defense, 1);
             app.dam_limit_flg = true;
             damage = add_para_hosei_dam_get(app, use_idx, target_idx, damage, mode);
             if (use_idx < app.btl_ply_max)
