@@ -678,7 +678,7 @@ public partial class gameSystem{
 			end = start + 1;
 		}
 		for (idx = start; idx < end; idx++) {
-			if (app.btl_chr_hp [idx] > 0 && (app.btl_chr_stat [idx] & mask) == 0 && idx >= app.btl_ply_max) {
+			if (app.btl_chr_hp [idx] > 0 && (app.btl_chr_stat [idx] & mask) == 0 && (chr_idx < 0 || idx >= app.btl_ply_max)) {
 				count++;
 			}
 		}
