@@ -148,7 +148,7 @@ public partial class gameSystem {
                             //盗む物を決める
                             if ((NextRandom(app) % 100 < 85 || skill_data_tbl[app.skillIdxSta][12] == 0) && skill_data_tbl[app.skillIdxSta][12] != 2)
                             {
-                                if (!app.steal_end_chk[idx - app.btl_ply_max][0] && app.monster_dat_tbl[(app.Attack_Target - app.btl_ply_max)][KEY_DIR_5] != -1)
+                                if (!app.steal_end_chk[idx - app.btl_ply_max][0] && app.monster_dat_tbl[(idx - app.btl_ply_max)][KEY_DIR_5] != -1)
                                 {//頭盗むよ
                                     app.steal_item_no[app.steal_msg_idx] = (short)app.monster_dat_tbl[idx - app.btl_ply_max][KEY_DIR_5];
                                     app.steal_end_chk[idx - app.btl_ply_max][0] = true;
@@ -706,6 +706,10 @@ public partial class gameSystem {
         // Four map slots are kept, and a slot with 0 in column 0 is free. If all four hold other
         // maps the box is not counted and tbox_map_idx_tbl is not set. Place numbers are stored as
         // sbyte, so they must fit -128 to 127.
+        if (tbox_pla_no == -1)
+        {
+            tbox_pla_no = app.scr_hensu[260];
+        }
         for (int loop = 0; loop < 4; loop++)
         {
             if (app.map_item_max_keep_tbl[loop][0] == 0 || app.map_item_max_keep_tbl[loop][0] == tbox_pla_no || tbox_pla_no == -1)
