@@ -777,6 +777,7 @@ public partial class gameSystem
 					{
 						UnityEngine.Object.Destroy(app.btl_efe_obj_id_emy[num3 - app.btl_ply_max]);
 						app.btl_efe_obj_id_emy[num3 - app.btl_ply_max] = null;
+						GSYS.res_unload_req_flg = 1;
 					}
 				}
 			}
