@@ -54,8 +54,8 @@ public partial class gameSystem{
         if(exp > 9999999){ exp = 9999999; }
         if(gold > 9999999){ gold = 9999999; }
         if(app.btl_get_skill_point > 9999){ app.btl_get_skill_point = 9999; }
-        if(ex_bonus > 99999999){ ex_bonus = 9999999; }
-        if(gl_bonus > 99999999){ gl_bonus = 9999999; }
+        if(ex_bonus > 99999999){ ex_bonus = 99999999; }
+        if(gl_bonus > 99999999){ gl_bonus = 99999999; }
         if(app.btl_get_skill_point_bonus > 99999999){ app.btl_get_skill_point_bonus = 9999; }
         if(app.btl_jinkei_type == 13)
         {
@@ -1219,6 +1219,7 @@ public partial class gameSystem{
             {
                 i = 1;
                 j = 0;
+                s.Length = 0;
                 do
                 {
                     fw = get_scr_code(app, start + i, 0);
