@@ -388,7 +388,7 @@ public partial class gameSystem
 		int h = sy / dankai;
 		if (h < 1) h = 1;
 		int j = 0;
-		for (; y1 < y2 - h; y1 += h)
+		for (; y1 < y2; y1 += h)
 		{
 			// j counts pixels from the top, so the colour is interpolated over sy - 1 pixels
 			// rather than over the number of bands.
@@ -396,7 +396,7 @@ public partial class gameSystem
 			int g_ = g + (g2 - g) * j / (sy - 1);
 			int b_ = b + (b2 - b) * j / (sy - 1);
 			__setColor(app, (r_ << KEY_DIR_4) + (g_ << 8) + b_);
-			_fillRect(x1, y1, sx, h);
+			_fillRect(x1, y1, sx, Mathf.Min(h, y2 - y1));
 			j += h;
 		}
 	}

@@ -210,5 +210,6 @@ namespace UnityEngine
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static float Clamp01(float value) { return value < 0f ? 0f : (value > 1f ? 1f : value); }
 		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
 	}
 }
