@@ -5,8 +5,8 @@ public partial class gameSystem
 	/// <summary>
 	/// Runs one frame of the story script. While a message is open or waiting, it advances the
 	/// text, choices and waits and returns 1. Otherwise it runs script opcodes until one opens a
-	/// message or stops, and returns 0. With mode 1 the whole message is read in one call, whatever
-	/// the text speed is.
+	/// message or stops, and returns 0. With mode 1 the message is read in one call up to its next
+	/// wait, whatever the text speed is.
 	/// </summary>
 	private int scr_go_sub(gameSystem.GameLib app, int mode)
 	{
@@ -431,7 +431,7 @@ public partial class gameSystem
 						}
 					}
 				}
-				while (app.scr_msg_idx != -1 && (mode == 1 || (app.scr_msg_spd == 0 && app.scr_msg_wait == 0 && app.scr_msg_wait_cnt == 0)));
+				while (app.scr_msg_idx != -1 && app.scr_msg_wait == 0 && (mode == 1 || (app.scr_msg_spd == 0 && app.scr_msg_wait_cnt == 0)));
 				repeat = 0;
 				// Wait 6 runs the page's commands and loads the next message inside this same
 				// call, so no empty page is drawn for a frame.
