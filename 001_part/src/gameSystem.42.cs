@@ -222,7 +222,7 @@ public partial class gameSystem
                 app.v2_mini_scr_x[work] = app.mini_scr_x;
                 app.v2_mini_scr_y[work] = app.mini_scr_y;
                 app.scr_hensu[291 + work] = (short)ch_idx;
-                v2_scr_stop_set(app, 0
+                v2_scr_stop_set(app, work
                     , app.scr_min_x, app.scr_min_y, app.scr_max_x, app.scr_max_y);
             }
         }
