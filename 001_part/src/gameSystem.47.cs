@@ -402,6 +402,10 @@ public partial class gameSystem
 											{
 												num2 = 1;
 											}
+											else
+											{
+												app.name_input_idx = (short)number;
+											}
 										}
 									}
 									if (num2 == 0)
