@@ -300,8 +300,8 @@ public partial class gameSystem {
     }
     private void area_data_del(gameSystem.GameLib app, int idx) {
         int i;
-        // Only cells 0-5 are checked; idx -1 clears all six.
-        for (i = 0; i < 6; i++) {
+        // All cells 0-8 are checked; idx -1 clears all nine.
+        for (i = 0; i < 9; i++) {
             if ((app.area_emy_idx_tbl[i] == idx) || (idx == -1)) {
                 app.area_emy_idx_tbl[i] = -1;
             }
