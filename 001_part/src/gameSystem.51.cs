@@ -448,6 +448,7 @@ public partial class gameSystem
 				//ファイルはダウンロードが重いので適当な回数で進捗度を出す
 				fname = string.Format("{0}{1, 2:d2}.{2}", dl_fname, data_download_tbl[data_download_idx], download_file_ext_tbl[data_download_tbl[data_download_idx]]);
 
+				www.Dispose();
 				www = new WWW(url+fname);
 				while(!www.isDone)
 				{
@@ -564,6 +565,10 @@ public partial class gameSystem
 					i = 9999;
 					break;
 				}
+			}
+			if(org_file.Length != data.Length)
+			{
+				i = 9999;
 			}
 			data_download_end_flg = 1;
 			if(i == 9999)
