@@ -68,6 +68,7 @@ public partial class gameSystem
             // the direction and speed fields are updated, and the hit checks and movement below
             // are skipped.
             code = app.gchr_old_move[num];
+            @as = code;
         }
 
         app.gchr_spd[num] = (short)speed;
