@@ -73,7 +73,7 @@ public partial class gameSystem {
 				if (num6 < (int)app.ply_act_mov_pos[num2 + 1] - 8 || num6 > (int)app.ply_act_mov_pos[num2 + 1] + 8) {
 					app.gchr_y[num] = (app.gchr_object_y[num] += (short)((int)app.gchr_spd_y[num] / 32));
 					if ((int)app.gchr_spd_y[num] / 32 == 0) {
-						app.gchr_y[num] = (short)((int)app.ply_act_mov_pos[num2 + 1] - (int)app.gchr_atr_size_y[num] / 2);
+						app.gchr_y[num] = (short)((int)app.ply_act_mov_pos[num2 + 1] - ((int)app.gchr_atr_size_y[num] - 1));
 					}
 					if (num < 2) {
 						app.ply_fmov_y[num] = (int)app.gchr_y[num] * 65536;
