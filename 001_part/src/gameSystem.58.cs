@@ -470,7 +470,7 @@ public partial class gameSystem
 			{
 				app.worp_ret = -1;
 				int chr;
-				if (mode == 0 || (app.map_data[cellX][cellY] & 4095 & 8192) != 0)
+				if (mode == 0 || (app.map_data[cellX][cellY] & 8192) != 0)
 				{
 					if ((chr = gctrl_chr_idx_search(app, num, (short)checkX, (short)checkY, 128 | searchFlag | mode)) != -1)
 					{
