@@ -135,6 +135,7 @@ break;
 }
 stepMax = step;
 stopCode = -1;
+continue;
 }
 else
 {
