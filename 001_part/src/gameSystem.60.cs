@@ -483,9 +483,9 @@ public partial class gameSystem {
 
             if (app.gchr_y[num] != app.sikake_chk_y[i]) {
                 if (app.gchr_y[num] < app.sikake_chk_y[i]) {
-                    app.gchr_y[num] = app.gchr_object_y[num]++;
+                    app.gchr_y[num] = ++app.gchr_object_y[num];
                 } else {
-                    app.gchr_y[num] = app.gchr_object_y[num]--;
+                    app.gchr_y[num] = --app.gchr_object_y[num];
                 }
             }
         }
