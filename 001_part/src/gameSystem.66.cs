@@ -239,7 +239,7 @@ public partial class gameSystem {
                                         else {
                                             // All other kinds pick one of player_max party
                                             // members. Kind 67 marks the screen with bit 134217728
-                                            // instead of 128, and either bit hides the item list.
+                                            // instead of 128; only 134217728 hides the item list.
                                             app.item_use_mode = 1;
                                             this.sel_ctrl_init(app, 0, (int)app.selUse,
                                                 (int)((sbyte)app.player_max));
@@ -302,11 +302,11 @@ public partial class gameSystem {
     }
 
     /// <summary>
-    /// Draws nothing while a use target is being chosen (bits 128 or 134217728), so the target
+    /// Draws nothing while a use target is being chosen with bit 134217728, so the target
     /// screen owns the display.
     /// </summary>
     private void menu_item_draw(gameSystem.GameLib app) {
-        if ((app.mnuFlg & 134217856) != 0) {
+        if ((app.mnuFlg & 134217728) != 0) {
             return;
         }
 
