@@ -219,18 +219,26 @@ public partial class gameSystem
 				draw_kazu(app, q, 1, 172, 375 + ((a + 2) * KEY_DIR_18));
 			}
 			draw_ptn(app, 225, 101 - get_ptn_width(app, 225), 374);
-			h = app.scr_hensu[490 + g] + app.scr_hensu[586 + g] + app.scr_hensu[928 + g];
+			h = app.scr_hensu[490 + g] + app.scr_hensu[586 + g] + app.scr_hensu[928 + g] + app.scr_hensu[968 + g];
 			if (app.scr_hensu[530 + g] >= 90)
 			{
 				h += wep_str_tbl[app.scr_hensu[530 + g] - 90];
 			}
+			if (h > 9999)
+			{
+				h = 9999;
+			}
 			soubi_pow[4] = h;
 			draw_kazu(app, h, 1, 172, 375);
 			draw_ptn(app, 226, 101 - get_ptn_width(app, 226), 404);
-			h = app.scr_hensu[506 + g] + app.scr_hensu[594 + g] + app.scr_hensu[936 + g];
+			h = app.scr_hensu[506 + g] + app.scr_hensu[594 + g] + app.scr_hensu[936 + g] + app.scr_hensu[976 + g];
 			if (app.scr_hensu[538 + g] >= 198)
 			{
 				h += armorDefenseTable[app.scr_hensu[538 + g] - 198];
+			}
+			if (h > 9999)
+			{
+				h = 9999;
 			}
 			soubi_pow[5] = h;
 			draw_kazu(app, h, 1, 172, 405);
@@ -823,7 +831,7 @@ public partial class gameSystem
 							l = e_quest_setumei_tbl[k].Length;
 						}
 						int m = 2;
-						if (l >= 4)
+						if (l >= 5)
 						{
 							if (japan)
 							{
