@@ -272,14 +272,14 @@ public partial class gameSystem {
 					k = 0;
 					
 					// If the whole step on an axis would leave the hurts grid, that axis is
-					// dropped and a flag is set, so the loops below stop.
+					// dropped and its own flag (k for x, m for y) is set, so only its loop stops.
 					if (ex + x < 0 || ex + u + x >= app.hurts_size_x) {
 						x = 0;
-						m = 1;
+						k = 1;
 					}
 					if (ey + y < 0 || ey + v + y >= app.hurts_size_y) {
 						y = 0;
-						k = 1;
+						m = 1;
 					}
 					
 					while (m == 0 && y != 0) {
@@ -556,9 +556,9 @@ public partial class gameSystem {
 						
 						/* ジュエルの向きで画面右端からはみ出しているなら、ジュエルの位置を補正する */
 						if (ex + u >= app.hurts_size_x) {
-							// Pulls the jewel left by the columns it overhangs. For example, cell
-							// 3 with u = 2 moves back (3 + 3) % 5 = 1, to cell 2.
-							app.jewel_sel_pos -= (short)(((app.jewel_sel_pos + u + 1) % app.hurts_size_x));
+							// Pulls the jewel left by the columns it overhangs. For example, with a
+							// width of 5, cell 3 with u = 2 moves back 3 + 2 + 1 - 5 = 1, to cell 2.
+							app.jewel_sel_pos -= (short)(ex + u + 1 - app.hurts_size_x);
 						}
 						/* ジュエルの向きで画面下端からはみ出しているなら、ジュエルの位置を補正する */
 						if (ey + v >= app.hurts_size_y) {
