@@ -649,7 +649,7 @@ public partial class gameSystem {
         s_x = xpos - ( app.mini_scr_x + app.mini_scr_put_dot_size_x / 2 );
         if ( s_x > app.map_cel_size / 2 ) {
           app.mini_scr_x += s_x - app.map_cel_size / 2;
-          if ( app.mini_scr_x > app.scr_max_x - app.scr_put_dot_size_x ) {
+          if ( app.mini_scr_x > app.scr_max_x - app.mini_scr_put_dot_size_x ) {
             app.mini_scr_x = app.scr_max_x - app.mini_scr_put_dot_size_x;
           }
         }
