@@ -818,7 +818,9 @@ public partial class gameSystem{
 		if(f==0) {
 			if(num<0) {
 				// One place of the width goes to the minus sign.
-				num *= -1; keta--;
+				num *= -1;
+				if(keta == 0) return "-"+num;
+				keta--;
 				wk_str = string.Empty+(num+num_keta_tbl[keta]);
 				wk_str = "-"+wk_str.Substring(1);
 			} else {
