@@ -242,6 +242,7 @@ public partial class gameSystem {
 			// lead<<8 | trail, so bytes 0x88,0x9F look up key 0x889F; the trail byte is consumed
 			// by the i++.
 			if (wk_data >= 0x80 && (wk_data < 0xa0 || wk_data >= 0xe0)) {
+				if ((start + i + 1) >= buff.Length) break;
 				wk_data2 = (byte)buff[start + i + 1];
 				i++;
 				wk = ((wk_data << 8) | wk_data2);
