@@ -90,6 +90,7 @@ public partial class gameSystem {
 	private void deleteMaterial() {
 		for (int i = 0; i < 200; i++) {
 			if (mtl_tbl[i] != null) {
+				UnityEngine.Object.Destroy(mtl_tbl[i]);
 				mtl_tbl[i] = null;
 			}
 		}
@@ -321,6 +322,8 @@ public partial class gameSystem {
 			}
 			int size;
 			TextureTable[no].LoadImage(sysFile.fread_buff(name, out size));
+
+			cobj_tex_del_flg[no] = false;
 
 			ret_code = no;
 		}
