@@ -181,7 +181,7 @@ public partial class gameSystem
         gcam.camera.far = far;
 
         gcam.camera.transform.position = new Vector3(0f, 0f, 0f);
-        gcam.camera.transform.rotation = new Quaternion(0, 0, 0, 0);
+        gcam.camera.transform.rotation = Quaternion.identity;
     }
 
 
@@ -834,10 +834,11 @@ public partial class gameSystem
                         if (i < 2)
                         {
                             if (gameLibWork.sys_save[KEY_DIR_SC_UP] != 0)
-                                Glb.Wk.touch_particle.make_particle(a, b);
-                            set_touch_pos(key_newidx[i],key_newx[i],key_newy[i]);
+                                Glb.Wk.touch_particle.make_particle(key_newx[i], key_newy[i]);
+                            if (key_newidx[i] != -1)
+                                set_touch_pos(key_newidx[i],key_newx[i],key_newy[i]);
 
-                            if (touch.phase == TouchPhase.Began)
+                            if (touch.phase == TouchPhase.Began && key_newidx[i] != -1)
                             {
                                 set_first_touch_pos(key_newidx[i],key_newx[i],key_newy[i]);
 
@@ -878,7 +879,7 @@ public partial class gameSystem
                             }
 
                             if (key_newidx[i] != -1)
-                                key_flgp[key_newidx[i]] = 1;
+                                key_flgp[i] = 1;
 
 
                             for (j = 0; j < 3; j++)
@@ -906,7 +907,8 @@ public partial class gameSystem
                             }
                         }
 
-                        set_last_touch_pos(key_newidx[i],key_newx[i],key_newy[i]);
+                        if (key_newidx[i] != -1)
+                            set_last_touch_pos(key_newidx[i],key_newx[i],key_newy[i]);
 
 
 
@@ -1140,10 +1142,11 @@ public partial class gameSystem
                 if (gameLibWork.sys_save[KEY_DIR_SC_UP] != 0)
                     Glb.Wk.touch_particle.make_particle(a, b);
 
-                set_touch_pos(key_newidx[0],key_newx[0],key_newy[0]);
+                if (key_newidx[0] != -1)
+                    set_touch_pos(key_newidx[0],key_newx[0],key_newy[0]);
 
 
-                if (Input.GetMouseButtonDown(0))
+                if (Input.GetMouseButtonDown(0) && key_newidx[0] != -1)
                 {
 
                     set_first_touch_pos(key_newidx[0],key_newx[0],key_newy[0]);
@@ -1207,7 +1210,8 @@ public partial class gameSystem
 
 
 
-                set_last_touch_pos(key_newidx[0],key_newx[0],key_newy[0]);
+                if (key_newidx[0] != -1)
+                    set_last_touch_pos(key_newidx[0],key_newx[0],key_newy[0]);
 
 
 
