@@ -292,7 +292,7 @@ public partial class gameSystem {
 					psX = app.scr_ofs_x - (app.scr_x % app.map_cel_size) + app.map_write_ofx + app.map_stop_err_ofx;
 					psY = app.scr_ofs_y - (app.scr_y % app.map_cel_size) + app.map_write_ofy;
 					if (psX > 0) {
-						_fillRect(0, psY, psX, 240);
+						_fillRect(0, psY, psX, 640);
 					}
 				}
 			}
