@@ -687,8 +687,9 @@ public partial class gameSystem
                         // press or a long press. While either is held, both bits are removed from
                         // every input word and ply_up_cnt counts up. When ply_up_cnt reaches
                         // KEY_DIR_8 and scr_flg[KEY_DIR_25] is 0, bit 22 (4194304) is injected as
-                        // a long press. If the button is released before that, bit 24 is put back
-                        // for member 0 only, as a short press.
+                        // a long press. If the button is released before that, or while
+                        // scr_flg[KEY_DIR_25] blocks the long press, bit 24 is put back for member
+                        // 0 only, as a short press.
                         if(app.sys_save[KEY_DIR_1] == 0)
                         {
                             if((app.joy & 16777216L) != 0L || (app.joyTrg & 16777216L) != 0L || (app.joyAddTrg & 16777216L) != 0L || (app.joyAdd & 16777216L) != 0L)
@@ -711,8 +712,9 @@ public partial class gameSystem
                             }
                             else if(app.ply_up_cnt > 0)
                             {
+                                bool short_press = app.ply_up_cnt < KEY_DIR_8 || app.scr_flg[KEY_DIR_25] != 0;
                                 app.ply_up_cnt = 0;
-                                if(app.plyIdx == 0)
+                                if(app.plyIdx == 0 && short_press)
                                 {
                                     app.joyTrg |= 16777216L;
                                     app.joy |= 16777216L;
