@@ -954,11 +954,11 @@ public partial class gameSystem
 
 		seki = (int)( ( ( (long)y2 - (long)y1 ) * 65535L ) / w );
 
-		cos = seki;
+		cos = Math.Abs( seki );
 
 		for( i = 0; i < 90; i++ ){
 			if( cos >= sin90_tbl[i] && cos <= sin90_tbl[i + 1] ){
-				if( cos - sin90_tbl[i] > sin90_tbl[i] - cos ){
+				if( cos - sin90_tbl[i] > sin90_tbl[i + 1] - cos ){
 					i++;
 				}
 				break;

@@ -23,6 +23,19 @@ public class FieldTests {
 		}
 	}
 
+	// The angle a field character turns and moves by toward a point: one above it keeps its slope
+	// (up right, up left), as one below does.
+	[Fact]
+	public void The_angle_to_a_point_above_keeps_its_slope() {
+		using (GameRun run = new GameRun()) {
+			run.Run("200 print");
+			gameSystem.GameLib app = GameRun.Game.gameLibWork;
+			Assert.Equal((short)46, GameRun.Call("sub_deg_get", app, 0, 0, 10, -10));
+			Assert.Equal((short)134, GameRun.Call("sub_deg_get", app, 0, 0, -10, -10));
+			Assert.Equal((short)314, GameRun.Call("sub_deg_get", app, 0, 0, 10, 10));
+		}
+	}
+
 	[Fact]
 	public void Japanese_system_language_plays_the_japanese_script() {
 		using (GameRun run = new GameRun()) {
