@@ -641,7 +641,7 @@ public partial class gameSystem
             if (touch_mode == 0) {
                 if (app.selOpt != idx) {
                     if (app.selSubMnu == 0) {
-                        if (idx < 1) sys_key_req(KEY_DIR_0 + i, -screen_ofx, 104 + i * 84, screen_width, USER_KEY_BUTTON_MAX, 1, 2);
+                        if (idx <= 1) sys_key_req(KEY_DIR_0 + i, -screen_ofx, 104 + i * 84, screen_width, USER_KEY_BUTTON_MAX, 1, 2);
                         else sys_key_req(KEY_DIR_0 + i, -screen_ofx, 91 + (i - 2) * 84, screen_width, USER_KEY_BUTTON_MAX, 1, 2);
                     }
                 }
