@@ -837,7 +837,7 @@ public partial class gameSystem
 			   if(sys_button_key[no,0] != -1){	
 
     int li_x_w, li_y_w;
-   li_x_w=li_y_w=9999;
+   li_x_w=li_y_w=0;
 
    if(x_w<sys_button_key[no,0]){
 	   li_x_w=(int)(sys_button_key[no, 0]-x_w);
