@@ -1107,7 +1107,7 @@ public partial class gameSystem
 								app.v2_mini_scr_x[target] = app.mini_scr_x;
 								app.v2_mini_scr_y[target] = app.mini_scr_y;
 								app.scr_hensu[291 + target] = (short)work;
-								v2_scr_stop_set(app, 0, app.scr_min_x, app.scr_min_y, app.scr_max_x, app.scr_max_y);
+								v2_scr_stop_set(app, target, app.scr_min_x, app.scr_min_y, app.scr_max_x, app.scr_max_y);
 							}
 						}
 						else if (app.msg_cmd_str == "LSET")
