@@ -4,7 +4,7 @@ public partial class gameSystem : MonoBehaviour
 {
 	public const float PI = 3.14159265f;	// Mathf.PI
 
-	// KEY_DIR_n stands for the number 12 + n, like KEY_DIR_0..6 and KEY_DIR_18 in gameSystem.16.cs.
+	// KEY_DIR_n stands for the number 12 + n, like KEY_DIR_0..6 and KEY_DIR_18 in gameSystem_battle_ailment.cs.
 	public const int KEY_DIR_7  = 19;
 	public const int KEY_DIR_8  = 20;
 	public const int KEY_DIR_9  = 21;
