@@ -730,7 +730,7 @@ public partial class gameSystem{
 												// The stat index is item_type-KEY_DIR_17. The cap is
 												// checked before adding, so one use can start from
 												// just under the cap.
-												stat_val = (int)get_stat(app,n,item_type-KEY_DIR_17,0);
+												stat_val = get_stat(app,n,item_type-KEY_DIR_17,0);
 												if(stat_val < max_para)
 												{
 													// Gains: max HP 10..13, max MP 5..8, and 1..3 for
