@@ -705,19 +705,16 @@ public partial class gameSystem {
     {
         // Four map slots are kept, and a slot with 0 in column 0 is free. If all four hold other
         // maps the box is not counted and tbox_map_idx_tbl is not set. Place numbers are stored as
-        // sbyte, so they must fit -128 to 127.
+        // sbyte, so they must fit -128 to 127. Place -1 stands for the current place,
+        // scr_hensu[260].
         if (tbox_pla_no == -1)
         {
             tbox_pla_no = app.scr_hensu[260];
         }
         for (int loop = 0; loop < 4; loop++)
         {
-            if (app.map_item_max_keep_tbl[loop][0] == 0 || app.map_item_max_keep_tbl[loop][0] == tbox_pla_no || tbox_pla_no == -1)
+            if (app.map_item_max_keep_tbl[loop][0] == 0 || app.map_item_max_keep_tbl[loop][0] == tbox_pla_no)
             {
-                if (tbox_pla_no == -1)
-                {
-                    tbox_pla_no = app.scr_hensu[260];
-                }
                 app.tbox_map_idx_tbl[tbox_idx] = (sbyte)tbox_pla_no;
                 app.map_item_max_keep_tbl[loop][0] = (sbyte)tbox_pla_no;
                 app.map_item_max_keep_tbl[loop][1]++;
