@@ -209,7 +209,7 @@ namespace UnityEngine
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static float Clamp01(float value) { return value < 0f ? 0f : (value > 1f ? 1f : value); }
-		public static int Max(int a, int b) { return a > b ? a : b; }
-		public static int Min(int a, int b) { return a < b ? a : b; }
+		public static int Max(int a, int b) { return Math.Max(a, b); }
+		public static int Min(int a, int b) { return Math.Min(a, b); }
 	}
 }
