@@ -426,7 +426,7 @@ public partial class gameSystem
 	
 	public IEnumerator coroutine_data_download(GameLib app)
 	{
-		string url = "http://downloads.example/apk_files/AD00730000/";
+		string url = "https://downloads.example/apk_files/AD00730000/";
 		string path;
 		if(storage_mode == 1)
 		{
@@ -488,7 +488,7 @@ public partial class gameSystem
 
 	public IEnumerator coroutine_data_chk(GameLib app)
 	{
-		string url = "http://downloads.example/apk_files/AD00730000/";
+		string url = "https://downloads.example/apk_files/AD00730000/";
 		//まずバージョンファイルを落とす
 		string fname = string.Format("{0}{1, 2:d2}_hs.bin", dl_fname, data_download_idx);
 		WWW www = new WWW(url+fname);

@@ -57,7 +57,7 @@ public partial class gameSystem
 				 || (app.gchr_x[app.plyIdx] >= 0
 					 && app.gchr_y[app.plyIdx] >= 9540
 					 && app.gchr_x[app.plyIdx] <= 11940
-					 && app.gchr_y[app.plyIdx] <= 9540))
+					 && app.gchr_y[app.plyIdx] <= 11940))
 			{
 				b = 1;
 			}

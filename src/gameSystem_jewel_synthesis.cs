@@ -198,8 +198,8 @@ public partial class gameSystem {
 		int result = 0;
 		int decide = 0;
 		int reset = 0;
-		// Indexed by the result's rank minus one, so a rank-3 result costs 2000.
-		int[] price_tbl = new int[] { 1000, -1, 2000, 4000 };	// 合成費用
+		// Indexed by the result's rank minus one, so a rank-2 result costs 1000 and a rank-3 one 2000.
+		int[] price_tbl = new int[] { 1000, 1000, 2000, 4000 };	// 合成費用
 
 		app.cptDrw |= 131072;
 		if ((app.joyCnt & 1225L) == 0L) {

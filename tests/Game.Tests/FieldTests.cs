@@ -36,6 +36,27 @@ public class FieldTests {
 		}
 	}
 
+	// The world map's encounter correction: the strips along its top and bottom share a threshold
+	// other than the middle's.
+	[Fact]
+	public void The_lower_world_map_strip_takes_the_top_strips_encounter_threshold() {
+		using (GameRun run = new GameRun()) {
+			run.Run(GameRun.Example("field.txt", 500));
+			gameSystem.GameLib app = GameRun.Game.gameLibWork;
+			app.scr_hensu[770 + app.scr_hensu[269]] = 60;
+			app.map_data[1][40] = app.map_data[1][100] = app.map_data[1][180] = gameSystem.KEY_DIR_MOVE;
+			int[] hosei = new int[3];
+			int[] y = { 40, 100, 180 };
+			for (int i = 0; i < 3; i++) {
+				app.gchr_x[app.plyIdx] = 60;
+				app.gchr_y[app.plyIdx] = (short)(y[i] * 60);
+				hosei[i] = (int)GameRun.Call("enco_hosei_get", app);
+			}
+			Assert.NotEqual(hosei[1], hosei[0]);
+			Assert.Equal(hosei[0], hosei[2]);
+		}
+	}
+
 	[Fact]
 	public void Japanese_system_language_plays_the_japanese_script() {
 		using (GameRun run = new GameRun()) {

@@ -172,6 +172,27 @@ public class MenuTests {
 		}
 	}
 
+	// Two of a rank-1 jewel give the next jewel, of rank 2, for a fee that is taken from the gold.
+	[Fact]
+	public void A_rank_2_result_costs_its_fee() {
+		using (GameRun run = new GameRun()) {
+			run.Run(NewGame);
+			((int[][])GameRun.Get(GameRun.Game, "item_dat_tbl"))[264][1] = 1;
+			GameRun.Key(KeyCode.DownArrow, 20);
+			GameRun.Key(KeyCode.RightArrow, 28);
+			GameRun.Key(KeyCode.UpArrow, 6);
+			App.scr_flg[590 + 264] = 2;	// two more, with the two the jewel person gives
+			Select();
+			int gold = (int)GameRun.Call("sint_get", App, App.scr_hensu, 308);
+			Select();	// 264
+			Select();	// 264 again
+			Assert.Contains("item 265", Screen());
+			Select();
+			Select();	// yes
+			Assert.Equal(gold - 1000, GameRun.Call("sint_get", App, App.scr_hensu, 308));
+		}
+	}
+
 	[Fact]
 	public void A_jewel_is_set_into_the_members_hurts_from_the_menu() {
 		using (GameRun run = new GameRun()) {
