@@ -39,6 +39,13 @@ public class MenuTests {
 
 	static string Cell() { return App.gchr_x[App.plyIdx] / 60 + "," + App.gchr_y[App.plyIdx] / 60; }
 
+	// From 3,3 to 10,8, facing the jewel person at 10,7, who gives jewels 264 and 265.
+	static void ToTheJewelPerson() {
+		GameRun.Key(KeyCode.DownArrow, 20);
+		GameRun.Key(KeyCode.RightArrow, 28);
+		GameRun.Key(KeyCode.UpArrow, 6);
+	}
+
 	[Fact]
 	public void A_potion_heals_a_hurt_member_and_is_used_up() {
 		using (GameRun run = new GameRun()) {
@@ -155,10 +162,7 @@ public class MenuTests {
 	public void Two_jewels_combine_into_a_third_at_the_jewel_person() {
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
-			// From 3,3 to 10,8, facing the jewel person at 10,7, who gives jewels 264 and 265.
-			GameRun.Key(KeyCode.DownArrow, 20);
-			GameRun.Key(KeyCode.RightArrow, 28);
-			GameRun.Key(KeyCode.UpArrow, 6);
+			ToTheJewelPerson();
 			Select();
 			Assert.Contains("Select 1st jewel to synthesize.", Screen());
 			Select();	// 264
@@ -178,9 +182,7 @@ public class MenuTests {
 		using (GameRun run = new GameRun()) {
 			run.Run(NewGame);
 			((int[][])GameRun.Get(GameRun.Game, "item_dat_tbl"))[264][1] = 1;
-			GameRun.Key(KeyCode.DownArrow, 20);
-			GameRun.Key(KeyCode.RightArrow, 28);
-			GameRun.Key(KeyCode.UpArrow, 6);
+			ToTheJewelPerson();
 			App.scr_flg[590 + 264] = 2;	// two more, with the two the jewel person gives
 			Select();
 			int gold = (int)GameRun.Call("sint_get", App, App.scr_hensu, 308);
